@@ -1,0 +1,21 @@
+using UnityEngine;
+using blockly;
+using SimpleJSON;
+
+public class FieldAngle : Field {
+	private static  float WRAP_ANGLE = 360;
+	private float mAngle;
+
+	public static FieldAngle fromJson(JSONObject json) {
+		string name = (string)json["name"];
+		return new FieldAngle(name, (int)json["angle"]);
+	}
+
+	public FieldAngle(string name, int angle):base(name, angle) {
+		mAngle = angle;
+	}
+
+	public string getSerializedValue() {
+		return mAngle.ToString();
+	}
+}

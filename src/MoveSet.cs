@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using SimpleJSON;
+
+public class MoveSet : MonoBehaviour
+{
+    private static MoveSet _instance;
+    public Dropdown dirDropdown;
+    public Dropdown stepDropdown;
+    public BlockData MoveOrTurn;
+    public JSONArray dirArray;
+    public JSONArray stepArray;
+    public Text blockdir, blockstep;
+    private string selectedDir, selectedStep;
+    private string dirvalue, stepvalue;
+    int FetchedDir, FetchedStep;
+    public static MoveSet Instance {
+        get {
+            return MoveSet._instance;
+        }
+
+    }
+    private void Awake()
+    {
+        MoveSet._instance = this;
+    }
+
+    public void dropDownMoveOrTurn(int option)
+    {
+        print("Selected Value Move === " + option);
+        selectedDir = (string)dirArray[option][0];
+        dirvalue = (string)dirArray[option][1];
+    }
+
+    public void dropDownStepOrDegree(int option)
+    {
+        print("Selected Value step=== " + option);
+        selectedStep = (string)stepArray[option][0];
+        stepvalue = (string)stepArray[option][1];
+    }
+
+    public void SetMoveOrTurn(BlockData bdata)
+    {
+        MoveOrTurn = bdata;
+        stepDropdown.enabled = (MoveOrTurn.mBlock.inputGroup[1].field.isEditable) ? true : false;
+        dirDropdown.enabled = (MoveOrTurn.mBlock.inputGroup[0].field.isEditable) ? true : false;
+        disableArrow();
+        blockdir = bdata.trans.Find("MoveType/Text").GetComponent<Text>();
+        blockstep = bdata.trans.Find("MoveSteps/Text").GetComponent<Text>();
+        dirArray = bdata.mBlockDefinition.args[0]["options"].AsArray;
+        stepArray = bdata.mBlockDefinition.args[1]["options"].AsArray;
+        List<string> opt = new List<string>();
+        List<string> stepopt = new List<string>();
+
+        for (int i = 0; i < dirArray.Count; i++)
+        {
+            string s = (string)(dirArray[i][0]);
+            string strvalue = (string)(dirArray[i][1]);
+            if (MoveOrTurn.mBlock.inputGroup[0].field.value == strvalue) {
+                FetchedDir = i;
+            }
+            opt.Add(s);
+        }
+        for (int i = 0; i < stepArray.Count; i++)
+        {
+            string s = (string)(stepArray[i][0]);
+            string strvalue = (string)(stepArray[i][1]);
+            if (MoveOrTurn.mBlock.inputGroup[1].field.value == strvalue) {
+                FetchedStep = i;
+            }
+            stepopt.Add(s);
+        }
+        dirDropdown.options.Clear();
+        dirDropdown.options.TrimExcess();
+        stepDropdown.options.Clear();
+        stepDropdown.options.TrimExcess();
+        dirDropdown.AddOptions(opt);
+        stepDropdown.AddOptions(stepopt);
+        dirDropdown.RefreshShownValue();
+        stepDropdown.RefreshShownValue();
+        dirDropdown.value = FetchedDir;
+        stepDropdown.value = FetchedStep;
+        selectedDir = (string)dirArray[FetchedDir][0];
+        dirvalue = (string)dirArray[FetchedDir][1];
+        selectedStep = (string)stepArray[FetchedStep][0];
+        stepvalue = (string)stepArray[FetchedStep][1];
+    }
+
+    public void AssignMoveOrTurn() {
+        blockdir.text = selectedDir;
+        blockstep.text = selectedStep;
+        MoveOrTurn.mBlock.inputGroup[0].field.value = dirvalue;
+        MoveOrTurn.mBlock.inputGroup[1].field.value = stepvalue;
+        MenuManager.Instance.fillrect.SetActive(false);
+        this.gameObject.SetActive(false);
+    }
+
+    private void disableArrow() {
+        if(!stepDropdown.enabled)
+            stepDropdown.transform.Find("Arrow").gameObject.SetActive(false);
+        if(!dirDropdown.enabled)
+            dirDropdown.transform.Find("Arrow").gameObject.SetActive(false);
+    }
+
+     
+}

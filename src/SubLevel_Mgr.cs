@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SubLevel_Mgr : MonoBehaviour {
+	public Transform panel;
+	public Text ChapterNumber;
+
+	void Start() {
+		setButtons();
+		var l = "CHAPTER " + LevelManager.Instance.currentChapter.ToString();
+		var k1 = getChapterTitle(LevelManager.Instance.currentChapter.ToString());
+		ChapterNumber.text = l + " : " + k1;
+	}
+
+	public void setButtons() {
+		var l = LevelManager.Instance.mChapterList.mChapterInfoArray[0]
+			.levels;
+		for (var i = 0; i < l.Count; i++) {
+			if (l[i].isUncloked) {
+				panel.GetChild(i).GetComponent<Button>().interactable = true;
+			}
+			else {
+				panel.GetChild(i).GetComponent<Button>().interactable = false;
+			}
+		}
+	}
+
+	string getChapterTitle(string s) {
+		var chap = int.Parse(s);
+		var ch = LevelManager.Instance.mChapterList.mChapterInfoArray[chap - 1].chapterLine;
+		ch = ch.Split('(')[1];
+		ch = ch.Split(')')[0];
+		return ch;
+	}
+}

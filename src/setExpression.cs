@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.UI;
+using SimpleJSON;
+
+public class setExpression : MonoBehaviour {
+
+	public static setExpression _instance;
+
+	public Dropdown expdropdown;
+	public Text expValue;
+	public BlockData expBlock;
+
+	public int choice;
+
+
+	JSONArray jArray;
+
+
+	void Awake() {
+		_instance = this;
+	}
+
+	void OnEnable()
+	{
+
+	}
+
+	public void selectedOption(int selection)
+	{
+		expValue = expBlock.trans.Find ("Image/ExpValue").GetComponent<Text> ();
+		expValue.text = expdropdown.options[selection].text; 
+		string ab_ = expBlock.mBlock.getType ();
+
+		if (ab_ == "play_stickers") {
+			
+			expBlock.mBlock.inputGroup [0].field.name = "STICKERVALUE";
+
+		}
+
+		if (ab_ == "plays_emoticons") {
+
+			expBlock.mBlock.inputGroup [0].field.name = "EMOTICONVALUE";
+		}
+
+		for (int i = 0; i < jArray.Count ; i++) {
+
+			if (expValue.text == jArray [i] [0]) {
+				expBlock.mBlock.inputGroup [0].field.value = (string)jArray [i] [1];
+				break;
+
+			}
+		}
+			
+
+		Invoke ("DisableThis", 0.5f);
+	}
+
+	void DisableThis()
+	{
+		this.gameObject.SetActive (false);
+	}
+
+	public void setForExpression(BlockData b) {
+		this.gameObject.SetActive (true);
+		expBlock = b;
+		jArray = expBlock.mBlockDefinition.args [0] ["options"].AsArray;
+		setDropdownOptions (jArray);
+	}
+
+	void setDropdownOptions(JSONArray data)
+	{
+		List<string> tmpList = new List<string> ();
+		for(int i = 0 ; i < data.Count ; i++)
+		{
+			string tmpStr = jArray [i] [0];
+			tmpList.Add (tmpStr);
+		}
+
+		expdropdown.options.Clear ();
+		expdropdown.options.TrimExcess ();
+		expdropdown.AddOptions (tmpList);
+	}
+
+}
