@@ -163,7 +163,7 @@ public class Block1 : DragHandler
 
         if ((PointerEndPos - PointerStartPos).magnitude == 0)
         {
-            DropDownGenerator selectedDropdown = GetComponentInChildren<DropDownGenerator>();
+            DropDownGenerator selectedDropdown = GetComponentsInChildren<DropDownGenerator>().FirstOrDefault(d => d.block == m_BlockData);
             if (selectedDropdown != null)
             {
                 print("Drop Down Open for " + gameObject.name);

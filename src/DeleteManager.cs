@@ -1,4 +1,3 @@
-using blockly.model;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

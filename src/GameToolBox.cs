@@ -133,8 +133,8 @@ public class GameToolBox : MonoBehaviour {
 		JSONArray a2 = bdata.mBlockDefinition.args [1]["options"].AsArray;
 		// Example: if the field value "left" matches option 1, indexVal1 is 1 and the label shown
 		// is a1[1][0].
-		int indexVal1 = getJarrayIndex (a1, u.inputGroup [0].field.value);
-		int indexVal2 = getJarrayIndex (a2, u.inputGroup [1].field.value);
+		int indexVal1 = getJarrayIndex (a1, u.inputGroup.ElementAtOrDefault (0)?.field?.value);
+		int indexVal2 = getJarrayIndex (a2, u.inputGroup.ElementAtOrDefault (1)?.field?.value);
 		if (u.getType () == "light") {
 			string  colorName = u.inputGroup [0].field.value;
 			Color col = new Color (1f, 1f, 1f, 1f);

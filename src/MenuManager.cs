@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using blockly.model;
 using UnityEngine.UI;
 
 public class MenuManager : MonoBehaviour

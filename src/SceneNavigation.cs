@@ -238,8 +238,8 @@ public class SceneNavigation : MonoBehaviour {
 		var a = go.GetComponent<BlockData>();
 		var tk1 = a.mBlockDefinition.args[0]["options"].AsArray;
 		var tk2 = a.mBlockDefinition.args[1]["options"].AsArray;
-		var i1 = getJarrayIndex(tk1, u.inputGroup[0].field.value);
-		var i2 = getJarrayIndex(tk2, u.inputGroup[1].field.value);
+		var i1 = getJarrayIndex(tk1, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 0)?.field?.value);
+		var i2 = getJarrayIndex(tk2, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 1)?.field?.value);
 		if (u.getType() == "light") {
 			var colString = u.inputGroup[0].field.value;
 			var p1 = new Color(1, 1, 1, 1);

@@ -13,7 +13,7 @@ public class SubLevel_Mgr : MonoBehaviour {
 	}
 
 	public void setButtons() {
-		var l = LevelManager.Instance.mChapterList.mChapterInfoArray[0]
+		var l = LevelManager.Instance.mChapterList.mChapterInfoArray[LevelManager.Instance.currentChapter - 1]
 			.levels;
 		for (var i = 0; i < l.Count; i++) {
 			if (l[i].isUncloked) {
