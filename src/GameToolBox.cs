@@ -126,9 +126,9 @@ public class GameToolBox : MonoBehaviour {
 	}
 	void setBlockAttrib (Block u,GameObject go){
 		BlockData bdata = go.GetComponent <BlockData> ();
-		// Every prefab definition must have at least two args with an options array, and the block
-		// needs two input groups. Each option is a pair whose element 0 is the shown label and
-		// element 1 is the stored value.
+		// Every prefab definition must have at least two args with an options array. A block with
+		// fewer input groups, or no field in one (a repeat's count), matches no option there. Each
+		// option is a pair whose element 0 is the shown label and element 1 is the stored value.
 		JSONArray a1 = bdata.mBlockDefinition.args [0]["options"].AsArray;
 		JSONArray a2 = bdata.mBlockDefinition.args [1]["options"].AsArray;
 		// Example: if the field value "left" matches option 1, indexVal1 is 1 and the label shown
