@@ -432,6 +432,16 @@ public class MenuJobTests : HostTestBase
         Run("android 15 true good morning", "wait 0.2");
         Assert.True(Logged("Robot: says \"good morning\""));
     }
+
+    [Fact]
+    public void Music_is_saved_as_wav_files()
+    {
+        ToHome();
+        AndroidInterface.INSTANCE.LoadMusicFromResource();
+        var wav = File.ReadAllBytes(Path.Combine(Dir, "data", "beep.wav"));
+        Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(wav, 0, 4));
+        Assert.Equal(44 + 800 * 2, wav.Length);   // the 800 samples of src/Resources/SFX/beep.wav
+    }
 }
 
 /// The rules the screens rest on: unlock keys and star display.

@@ -17,14 +17,14 @@ public abstract class PlayAreaTestBase : HostTestBase
     protected const string AllChapters = "{\"ints\":{\"CH_2\":1,\"CH_3\":1,\"CH_4\":1,\"CH_5\":1}}";
 
     /// From the home screen into the play area of that level, as the level screen would go.
-    protected void PlayLevel(int chapter, int level, string prefs = null)
+    protected void PlayLevel(int chapter, int level, string prefs = null, string settings = "{}")
     {
         if (prefs != null)
         {
             Directory.CreateDirectory(Path.Combine(Dir, "data"));
             File.WriteAllText(Path.Combine(Dir, "data", "playerprefs.json"), prefs);
         }
-        ToHome();
+        ToHome(settings);
         var lm = LevelManager.Instance;
         lm.isLevel = true;
         lm.currentChapter = chapter;
@@ -67,6 +67,16 @@ public abstract class PlayAreaTestBase : HostTestBase
 
 public class PlayAreaJobTests : PlayAreaTestBase
 {
+    [Fact]
+    public void Sandbox_mode_comes_from_the_robot_app()
+    {
+        PlayLevel(1, 1);
+        Assert.Null(Line("SandboxPanel"));
+        PlayLevel(1, 1, null, "{\"sandboxMode\": true}");
+        Assert.True(LevelManager.Instance.isSandboxMode);
+        Assert.NotNull(Line("SandboxPanel"));
+    }
+
     [Fact]
     public void Play_area_shows_objective_map_preset_blocks_count_and_drawers()
     {

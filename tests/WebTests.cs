@@ -126,6 +126,20 @@ public class WebTests : IDisposable
     }
 
     [Fact]
+    public void FAnalyticsSessionTimeReachesTheServer()
+    {
+        new GameObject("AndroidInterface").AddComponent<AndroidInterface>();
+        EngineHost.Wait(0.2f); // the user (code 31) arrives
+        var fa = new GameObject("FAnalytics").AddComponent<FAnalytics>();
+        EngineHost.Step();
+        fa.SessionsPlayed();
+        StepUntil(() => server.Records().Count == 1);
+        var record = server.Records()[0];
+        Assert.Equal(("Time", "parent-1"), ((string)record["type"], (string)record["user"]));
+        Assert.Equal(fa.timeSpent, PlayerPrefs.GetFloat("Time spent in game"));
+    }
+
+    [Fact]
     public void FirmwareDownloadFillsTheSliderAndSavesTheFile()
     {
         EngineHost.HostMap["firmware.example"] = "127.0.0.1:" + port;
