@@ -220,6 +220,8 @@ public class BlockFactory
 					if (fieldName != string.Empty) {
 						Debug.Log("Adding field "+fieldName);
 						var field =new Fields(fieldName, fieldValue);
+						field.isVisibe = getAttributes(item, "visible") != "false";
+						field.isEditable = getAttributes(item, "editable") != "false";
 						block.fields.Add (field);
 						block.inputGroup.Add(new InputGroup(field,null));
 					}
