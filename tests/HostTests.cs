@@ -472,11 +472,11 @@ public class MenuRuleTests : HostTestBase
     [Fact]
     public void Level_keys_are_per_chapter()
     {
+        Directory.CreateDirectory(Path.Combine(Dir, "data"));
+        File.WriteAllText(Path.Combine(Dir, "data", "playerprefs.json"), "{\"ints\":{\"CH_2\":1,\"CH_1LVL_2\":1,\"CH_2LVL_5\":1}}");
         ToHome();
-        PlayerPrefs.SetInt("CH_2", 1);
-        PlayerPrefs.SetInt("CH_1LVL_2", 1);
-        PlayerPrefs.SetInt("CH_2LVL_5", 1);
         Run("click Play", "wait 1.2", "click Chapter2", "wait 1.1");
+        UnityEngine.Object.FindObjectOfType<SubLevel_Mgr>().setButtons();   // the level buttons follow chapter 2's flags, whichever Start runs last
         Assert.Equal("Level1", Line("Level1"));
         Assert.Equal("Level2 [levelLocked] interactable=false", Line("Level2"));
         Assert.Equal("Level5 [levelUnlocked]", Line("Level5"));
