@@ -141,7 +141,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); S.strings[key] = value ?? ""; Save(); }
         public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { store = new Store(); Save(); }
         static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
 
         public static void Save()
@@ -230,17 +229,6 @@ namespace UnityEngine
             catch (Exception e) when (e is JsonException || e is NotSupportedException || e is InvalidOperationException || e is FormatException)
             {
                 throw new ArgumentException("JSON parse error: " + e.Message, e);
-            }
-        }
-
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            var copy = FromJson(json, target.GetType());
-            using var doc = JsonDocument.Parse(json);
-            foreach (var prop in doc.RootElement.EnumerateObject())
-            {
-                var f = target.GetType().GetField(prop.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) f.SetValue(target, f.GetValue(copy));
             }
         }
 

@@ -28,8 +28,6 @@ namespace UnityEngine
 
         // Frames stepped since start / Reset.
         public static int FrameCount { get; internal set; }
-        // Unscaled seconds those frames took.
-        public static float UnscaledTime => (float)unscaledTime;
         internal static double unscaledTime, scaledTime;
         internal static float timeScale = 1f;
 
@@ -77,31 +75,11 @@ namespace UnityEngine
         // Resources.Load(prefab.name) returns the prefab.
         public static void RegisterPrefab(GameObject prefab) => prefabs[prefab.name] = prefab;
 
-        // Extra: a new prefab under PrefabRoot (with a RectTransform if asked), registered by name.
-        public static GameObject CreatePrefab(string name, params Type[] components)
-        {
-            Transform t = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
-            var go = new GameObject(name, true, t);
-            t.SetParentRaw(PrefabRoot.transform, false);
-            foreach (var type in components)
-                if (type != typeof(RectTransform) && type != typeof(Transform)) go.AddComponent(type);
-            RegisterPrefab(go);
-            return go;
-        }
-
         // Name of the loaded scene ("" before the first load).
         public static string ActiveScene { get; internal set; } = "";
 
         // Root objects of the loaded scene and DontDestroyOnLoad, in creation order.
         public static IEnumerable<GameObject> SceneRoots => Lifecycle.Roots();
-
-        // Extra: loads a scene at once (outside a frame), as the end of a frame would.
-        public static void LoadSceneNow(string name)
-        {
-            if (!sceneBuilders.ContainsKey(name)) { Log("Error: Scene '" + name + "' couldn't be loaded (not registered)."); return; }
-            Lifecycle.LoadScene(name);
-            Lifecycle.ProcessDestroy();
-        }
 
         // UnitySendMessage: delivered on the next frame.
         public static void SendMessage(string objectName, string method, string text)

@@ -166,16 +166,6 @@ namespace UnityEngine
                 if (!c.destroyed && c is T x) result.Add(x);
             foreach (var child in t.children.ToArray()) Collect(child, includeInactive, result);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
         public static GameObject Find(string name)
         {
             if (name == null) return null;
@@ -220,7 +210,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => gameObjectRef == null ? default : gameObjectRef.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => gameObjectRef == null ? new T[0] : gameObjectRef.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectRef == null ? new T[0] : gameObjectRef.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObjectRef == null ? default : gameObjectRef.GetComponentInParent<T>();
         public void SendMessage(string methodName, object value = null) => gameObjectRef?.SendMessage(methodName, value);
     }
 

@@ -107,17 +107,7 @@ namespace UnityEngine
             parentRef.children.Remove(this);
             parentRef.children.Insert(System.Math.Max(0, System.Math.Min(index, parentRef.children.Count)), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentRef) if (ReferenceEquals(t, p)) return true;
-            return false;
-        }
-
         public void Rotate(float x, float y, float z) => _localRotation = _localRotation * Quaternion.Euler(x, y, z);
-        public void Rotate(Vector3 euler) => Rotate(euler.x, euler.y, euler.z);
-        public void Translate(Vector3 v) => _localPosition += v;
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 

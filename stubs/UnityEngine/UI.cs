@@ -93,7 +93,6 @@ namespace UnityEngine.UI
         public bool wholeNumbers { get; set; }
         public float value { get => _value; set => Set(value, true); }
         public float normalizedValue => Mathf.InverseLerp(_min, _max, _value);
-        public void SetValueWithoutNotify(float v) => Set(v, false);
         void Set(float v, bool notify)
         {
             v = Mathf.Clamp(v, Math.Min(_min, _max), Math.Max(_min, _max));
@@ -168,11 +167,9 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public void SetValueWithoutNotify(int v) { _value = options.Count == 0 ? 0 : Mathf.Clamp(v, 0, options.Count - 1); RefreshShownValue(); }
 
         public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
         public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
-        public void ClearOptions() { options.Clear(); _value = 0; RefreshShownValue(); }
         public void RefreshShownValue()
         {
             var caption = captionText;
