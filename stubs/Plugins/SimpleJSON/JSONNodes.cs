@@ -23,7 +23,6 @@ namespace SimpleJSON
         public virtual string Value { get { return ""; } }
         public virtual double AsDouble { get { return 0; } }
         public virtual int AsInt { get { return (int)AsDouble; } }
-        public virtual float AsFloat { get { return (float)AsDouble; } }
         public virtual bool AsBool { get { return false; } }
         public virtual bool IsNull { get { return false; } }
         public JSONArray AsArray { get { return this as JSONArray ?? new JSONArray(); } }
@@ -39,8 +38,6 @@ namespace SimpleJSON
         public static implicit operator int(JSONNode d) { return ReferenceEquals(d, null) ? 0 : d.AsInt; }
         public static implicit operator bool(JSONNode d) { return !ReferenceEquals(d, null) && d.AsBool; }
         public static implicit operator JSONNode(string s) { return s == null ? (JSONNode)new JSONNull() : new JSONString(s); }
-        public static implicit operator JSONNode(int n) { return new JSONNumber(n); }
-        public static implicit operator JSONNode(bool b) { return new JSONBool(b); }
 
         public static bool operator ==(JSONNode a, object b)
         {
