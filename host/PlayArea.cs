@@ -298,7 +298,7 @@ public static class PlayArea
         Ui.Button("MapButton", c, nav.EnableMap, "Map", 560, 120);
 
         Ui.Button("HamburgerButton", c, game.HamburgerMenu, "Menu", -590, 320);
-        menu.fillrect = Ui.Image("FillRect", c, 0, 0, 1280, 720, false).gameObject;
+        menu.fillrect = Ui.Image("FillRectForPopups", c, 0, 0, 1280, 720, false).gameObject;
         var hamburger = Ui.Image("HamburgerMenu", c, -440, 100, 300, 400, false).transform;
         game.Hamburger = hamburger.gameObject;
         Ui.Button("Replay", hamburger, game.Reset, "Replay", 0, 120);
@@ -436,6 +436,9 @@ public static class PlayArea
         loopSet.LoopVal.AddOptions(times);
         loopSet.LoopVal.onValueChanged.AddListener(loopSet.selectedOption);
         menu.loopPopup = loop.gameObject;
+
+        menu.fillrect.AddComponent<outsidePressExit>().CloseCandidates = new[]
+            { menu.MovePopup, menu.TurnPopup, menu.ColourPopUp, menu.patternPopup, menu.ExpSelection, menu.loopPopup, menu.fillrect };
     }
 
     /// One button a colour, named by its value, passing itself to pick.

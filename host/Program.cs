@@ -114,7 +114,9 @@ public static class Player
                 case "click": Click(Arg(w, 1, 2), output); EngineHost.Step(); break;
                 case "drag": Drag(Arg(w, 1, 4), Num(w[w.Length - 2]), Num(w[w.Length - 1])); break;
                 case "pick":
+                    Touchable(Arg(w, 1, 3));
                     var dropdown = Get<Dropdown>(Arg(w, 1, 3));
+                    if (!dropdown.IsInteractable()) throw new HostError(dropdown.name + " is not interactable");
                     Safe(() => dropdown.value = (int)Num(w[w.Length - 1]), "Dropdown.onValueChanged");
                     EngineHost.Step();
                     break;
@@ -219,6 +221,15 @@ public static class Player
         throw new HostError("no such object: " + path);
     }
 
+    /// An object a touch can reach: the event system misses one whose own or an ancestor's scale is zero.
+    static GameObject Touchable(string path)
+    {
+        var go = Find(path);
+        if (Nearest(go, g => g.transform.localScale.x == 0 || g.transform.localScale.y == 0) != null)
+            throw new HostError(path + " is not on screen (scale 0)");
+        return go;
+    }
+
     static (string, int) Nth(string name)
     {
         int hash = name.LastIndexOf('#');
@@ -313,7 +324,7 @@ public static class Player
     /// that is not interactable takes the click and refuses it, its other handlers still hear it.
     static void Click(string path, StringBuilder o)
     {
-        var go = Find(path);
+        var go = Touchable(path);
         var ped = Pointer(go, ScreenPos(go));
         var down = Handler<IPointerDownHandler>(go);
         var clickTarget = Nearest(go, g => g.GetComponents<Component>().Any(c => Enabled(c) && (c is Button || c is IPointerClickHandler)));
@@ -339,7 +350,7 @@ public static class Player
 
     static void Drag(string path, float x, float y)
     {
-        var go = Find(path);
+        var go = Touchable(path);
         Vector2 from = ScreenPos(go), to = new Vector2(x, y);
         var ped = Pointer(go, from);
         Each<IPointerDownHandler>(Handler<IPointerDownHandler>(go), h => h.OnPointerDown(ped));

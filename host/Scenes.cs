@@ -58,6 +58,7 @@ static partial class Scenes
         sound.BGAudio = Child("BGAudio", sound.gameObject).AddComponent<AudioSource>();
         sound.FXAudio = Child("FXAudio", sound.gameObject).AddComponent<AudioSource>();
         sound.BGAudio.clip = Clip("BGMusic");
+        sound.BGAudio.playOnAwake = sound.BGAudio.loop = true;
         sound.buttonClick = Clip("buttonClick");
         sound.oneStar = Clip("oneStar");
         sound.twoStars = Clip("twoStars");

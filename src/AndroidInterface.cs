@@ -599,6 +599,7 @@ public class AndroidInterface : MonoBehaviour
 
     public  void OnRobotDisconnected()
     {
+        isBotConnected = false;
     }
 
     void OnA2DPInit(AndroidUnityData audata)

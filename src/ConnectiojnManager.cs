@@ -110,8 +110,16 @@ public class ConnectiojnManager : MonoBehaviour
         {
             print("Total Input Group" + snap.mBlock.inputGroup.Count);
             int count = snap.mBlock.inputGroup.Count - 1;
+            BlockData first = null, last = b;
             if (count > 0)
+            {
+                first = pManager.allBlocks.Find(d => d.mBlock == snap.mBlock.inputGroup[count].blockInputs.nextBlock);
                 snap.mBlock.inputGroup.RemoveAt(count);
+            }
+            while (last.next)
+                last = last.next;
+            if (first)
+                SnapLower(first, last);
             Block_Inputs bl = new Block_Inputs("DO", "statement", b.mBlock, null);
             InputGroup bIG = new InputGroup(null, bl);
             snap.mBlock.inputGroup.Add(bIG);
@@ -180,6 +188,10 @@ public class ConnectiojnManager : MonoBehaviour
     public void disConnectPrevious(BlockData bdata)
     {
         bdata.isConnected = false;
+        if (bdata.isLoopStatement && !bdata.prev)
+        {
+            bdata.LoopParent.mBlock.inputGroup.RemoveAll(g => g.blockInputs != null && g.blockInputs.nextBlock == bdata.mBlock);
+        }
         if (bdata.prev)
         {
             if (bdata.prev.next)

@@ -96,6 +96,7 @@ public class SelectBot : MonoBehaviour
                     // refreshes.
                     botList = FindObjectOfType<Dropdown>();
                 }
+                botList.ClearOptions();
                 botList.AddOptions(AndroidInterface.INSTANCE.botsList);
             }
             else

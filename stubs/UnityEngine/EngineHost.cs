@@ -115,6 +115,8 @@ namespace UnityEngine
                 {
                     try { a(); } catch (Exception e) { Log("Exception in OnFrame: " + e); }
                 }
+            // Destroys are done after the updates, before rendering and the end of frame.
+            Lifecycle.ProcessDestroy();
             // End of frame.
             Lifecycle.RunPendingStarts();
             UI.ContentSizeFitter.FitAll();

@@ -97,6 +97,7 @@ namespace UnityEngine
             {
                 b.awoken = true;
                 Messages.Call(b, "Awake");
+                if (b is AudioSource a && a.playOnAwake && a.clip != null) a.Play();
             }
             bool should = !b.destroyed && b.enabledFlag && go.activeInHierarchy;
             if (should && !b.enabledState)

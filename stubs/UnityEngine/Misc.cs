@@ -107,6 +107,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
+        public bool playOnAwake { get; set; } = true;
         public bool mute { get; set; }
         public bool isPlaying => false;
         public void Play() => EngineHost.Log("AudioSource " + name + ": play " + (clip != null ? clip.name : "null"));

@@ -170,6 +170,7 @@ namespace UnityEngine.UI
 
         public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
         public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
+        public void ClearOptions() { options.Clear(); _value = 0; RefreshShownValue(); }
         public void RefreshShownValue()
         {
             var caption = captionText;
