@@ -229,6 +229,14 @@ public class ConnectionJobTests : HostTestBase
     }
 
     [Fact]
+    public void Dropdown_picker_refreshed_twice_lists_each_robot_once()
+    {
+        Start("{\"robots\": [\"Mico-Black\", \"Mico-Blue\", \"Mico-Red\"]}");
+        Run("wait 4", "click FindRobots", "wait 3", "click FindRobots", "wait 3");
+        Assert.Equal(3, Player.Find("BotList").GetComponent<UnityEngine.UI.Dropdown>().options.Count);
+    }
+
+    [Fact]
     public void Dropdown_picker_without_game_data()
     {
         Start("{\"user\": {\"email\": \"p@example.com\", \"userGames\": {\"game\": []}}}");
@@ -414,6 +422,14 @@ public class MenuJobTests : HostTestBase
         Assert.NotNull(Line("RobotDisconnected"));
         Run("click RobotDisconnected/OK");
         Assert.Null(Line("RobotDisconnected"));
+    }
+
+    [Fact]
+    public void Low_battery_after_the_robot_is_lost_opens_no_popup()
+    {
+        ToHome();
+        Run("click Play", "wait 1.2", "android 9 false", "click RobotDisconnected/OK", "android 62 true");
+        Assert.Null(Line("Red Bot"));
     }
 
     [Fact]

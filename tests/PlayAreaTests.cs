@@ -153,6 +153,28 @@ public class PlayAreaJobTests : PlayAreaTestBase
     }
 
     [Fact]
+    public void Block_dragged_out_of_a_repeat_leaves_its_program()
+    {
+        PlayLevel(3, 1, AllChapters);
+        AddUnderPreset("controls_repeat_ext");
+        FromDrawer("Drive", "DriveDrawer", "turn", 360, 472);
+        Run("drag turn(Clone) 700 300", "wait 0.6", "click Play", "wait 7");
+        Assert.True(Logged("Robot: runs controls_repeat_ext"));
+        Assert.False(Logged("runs turn"));
+    }
+
+    [Fact]
+    public void Block_dropped_at_a_repeats_mouth_goes_before_the_one_inside()
+    {
+        PlayLevel(3, 1, AllChapters);
+        AddUnderPreset("controls_repeat_ext");
+        FromDrawer("Drive", "DriveDrawer", "turn", 360, 472);
+        FromDrawer("Drive", "DriveDrawer", "move", 358, 480);
+        Run("click Play", "wait 7");
+        Assert.Equal(new[] { "move", "turn", "move", "turn" }, Log.Where(l => l.StartsWith("Robot:   runs ")).Select(l => l.Split(' ')[4]));
+    }
+
+    [Fact]
     public void Block_limit_disables_the_drawers()
     {
         PlayLevel(1, 1);
@@ -174,6 +196,17 @@ public class PlayAreaJobTests : PlayAreaTestBase
         Assert.Equal(new[] { "start_block", "move forward 1" }, Program());
         Assert.Equal("Blocks Used : 1/3", Text("BlocksUsed"));
         Assert.True(Logged("play trashSound"));
+    }
+
+    [Fact]
+    public void Block_trashed_takes_the_blocks_under_it()
+    {
+        PlayLevel(1, 1);
+        AddUnderPreset("turn");
+        FromDrawer("Drive", "DriveDrawer", "move", 340, 473);
+        Run("drag turn(Clone) 1200 80", "wait 0.6");
+        Assert.Equal(2, Obj("BlockPanel").GetComponentsInChildren<BlockData>().Length);
+        Assert.Equal("Blocks Used : 1/3", Text("BlocksUsed"));
     }
 
     [Fact]
