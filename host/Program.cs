@@ -114,14 +114,13 @@ public static class Player
                 case "click": Click(Arg(w, 1, 2), output); EngineHost.Step(); break;
                 case "drag": Drag(Arg(w, 1, 4), Num(w[w.Length - 2]), Num(w[w.Length - 1])); break;
                 case "pick":
-                    Touchable(Arg(w, 1, 3));
-                    var dropdown = Get<Dropdown>(Arg(w, 1, 3));
+                    var dropdown = Get<Dropdown>(Touchable(Arg(w, 1, 3)));
                     if (!dropdown.IsInteractable()) throw new HostError(dropdown.name + " is not interactable");
                     Safe(() => dropdown.value = (int)Num(w[w.Length - 1]), "Dropdown.onValueChanged");
                     EngineHost.Step();
                     break;
                 case "slide":
-                    var slider = Get<Slider>(Arg(w, 1, 3));
+                    var slider = Get<Slider>(Find(Arg(w, 1, 3)));
                     Safe(() => slider.value = Num(w[w.Length - 1]), "Slider.onValueChanged");
                     EngineHost.Step();
                     break;
@@ -156,10 +155,10 @@ public static class Player
 
     class HostError : Exception { public HostError(string m) : base(m) { } }
 
-    static T Get<T>(string path) where T : Component
+    static T Get<T>(GameObject go) where T : Component
     {
-        var c = Find(path).GetComponent<T>();
-        if (c == null) throw new HostError(path + " has no " + typeof(T).Name);
+        var c = go.GetComponent<T>();
+        if (c == null) throw new HostError(go.name + " has no " + typeof(T).Name);
         return c;
     }
 

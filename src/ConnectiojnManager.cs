@@ -110,16 +110,14 @@ public class ConnectiojnManager : MonoBehaviour
         {
             print("Total Input Group" + snap.mBlock.inputGroup.Count);
             int count = snap.mBlock.inputGroup.Count - 1;
-            BlockData first = null, last = b;
+            BlockData first = null;
             if (count > 0)
             {
                 first = pManager.allBlocks.Find(d => d.mBlock == snap.mBlock.inputGroup[count].blockInputs.nextBlock);
                 snap.mBlock.inputGroup.RemoveAt(count);
             }
-            while (last.next)
-                last = last.next;
             if (first)
-                SnapLower(first, last);
+                SnapLower(first, pManager.getClosestToLast(b));
             Block_Inputs bl = new Block_Inputs("DO", "statement", b.mBlock, null);
             InputGroup bIG = new InputGroup(null, bl);
             snap.mBlock.inputGroup.Add(bIG);
