@@ -24,5 +24,6 @@ public class AlphaFadeScreen : MonoBehaviour {
             cg.alpha = alpha;
             yield return null;
         }
+        cg.alpha = 1;
     }
 }

@@ -233,7 +233,7 @@ public class AndroidInterface : MonoBehaviour
     {
         AndroidUnityData message = new AndroidUnityData();
         message = JsonUtility.FromJson<AndroidUnityData>(s);
-        print ("Callback " + message.code+ " Response is: " + s);
+        print ("Callback " + message.code+ " Response is: " + (message.code == 31 ? "(user data)" : s));
 
         switch (message.code)
         {
@@ -300,7 +300,7 @@ public class AndroidInterface : MonoBehaviour
                 print("Game data is " + message.data);
                 break;
             case 31:
-                print("User data is " + message.data);
+                print("User data received");
                 UserManager.sharedInstance.USER = JsonUtility.FromJson<User>(message.data);
                 if (UserManager.sharedInstance.USER != null)
                 {

@@ -7,7 +7,7 @@ public class AudioFrame
     {
         data = d;
         length = d.Length;
-        _id = 0;
+        id = _id;
         time = t;
     }
     public string data;

@@ -74,6 +74,7 @@ public class BatteryIndiactor : MonoBehaviour
             if (!isCharging)
             {
                 isCharging = true;
+                StopAllCoroutines();
                 StartCoroutine(FillBattery(lvl));
             }
         }

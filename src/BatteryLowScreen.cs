@@ -21,6 +21,7 @@ public class BatteryLowScreen : MonoBehaviour
         print("Toggle Bots : " + flag);
         redBot.gameObject.SetActive(flag);
         greenBot.gameObject.SetActive(!flag);
+        StopAllCoroutines();
         if (greenBot.gameObject.activeSelf)
         {
             StartCoroutine(callOnOK());

@@ -271,9 +271,9 @@ public class BluetoothConnectionScreen : MonoBehaviour
 
     public void OnClick_TryAgainButton_DeviceNOTConnected()
     {
-        // Goes straight to the connected-panel sequence without calling RobotConnect again.
+        // Asks the robot to connect again; its reply leads to the success or the failure panel.
         connectingPanel.SetActive(true);
-        StartCoroutine(ShowRobotConnectedPanel());
+        AndroidInterface.INSTANCE.RobotConnect(robotId);
         deviceNOTConnectedPanel.SetActive(false);
     }
 

@@ -85,6 +85,7 @@ public class DashboardManager : MonoBehaviour {
 	void OnDisable()
 	{
 		SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
+		AndroidInterface.INSTANCE.Robotconnect -= AndroidInterface_INSTANCE_Robotconnect;
 	}
 		
 	void Start () {
@@ -270,6 +271,7 @@ public class DashboardManager : MonoBehaviour {
 			dataSet = JsonUtility.FromJson<AnalyticsData>(blankData.text);
 			localData = JsonUtility.FromJson<AnalyticsData>(blankData.text);
 			times_played = 0;
+			totalTimeSicneStart = 0;
 			PlayerPrefs.SetInt ("TimesPlayed", 0);
 			PlayerPrefs.SetFloat ("totalPlayTime", 0);
 			string dataToSave = JsonUtility.ToJson(blankData.text);

@@ -8,7 +8,7 @@ public class DownloadPanel : MonoBehaviour
     public Text downloadingText;
     public Slider downloadingSlider;
 
-    private static string requestURL = "http://firmware.example/test/dnx1.php";
+    private static string requestURL = "https://firmware.example/test/dnx1.php";
 
     private void Start()
     {
@@ -27,6 +27,7 @@ public class DownloadPanel : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("WWW Error: " + www.error);
+            downloadingText.text = "Download failed: " + www.error;
 			Debug.Log("Bytes: " + www.bytes);
         }
         else
@@ -51,6 +52,12 @@ public class DownloadPanel : MonoBehaviour
         if (www.isDone == true)
         {
             downloadingSlider.value = www.progress;
+        }
+
+        if (www.error != null)
+        {
+            downloadingText.text = "Download failed: " + www.error;
+            yield break;
         }
 
         string fullPath = Application.persistentDataPath + "/diff.bin";

@@ -117,6 +117,7 @@ public class FAnalytics : MonoBehaviour {
 
     public void TimeSpent() {
         PlayerPrefs.SetFloat("Time spent in game", timeSpent);
+        PlayerPrefs.SetString(CodeMasterAnalytics, JsonUtility.ToJson(analyticsField_Local));
     }
     public void OnApplicationPause() {
         TimeSpent();

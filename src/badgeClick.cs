@@ -21,6 +21,7 @@ public class badgeClick : MonoBehaviour,IPointerClickHandler {
 				vScroll.value = 0f;
 				PopUptex.text = "Complete chapter " + badgeInfo.Split ('-') [1] + " to receive this badge";
 				popUp.SetActive (true);
+				CancelInvoke ("ClosePopup");
 				Invoke ("ClosePopup", 3f);
 			} else if (alphaVal == "1") {
 				chapterNumber.text = "chapter " + badgeInfo.Split ('-') [1];

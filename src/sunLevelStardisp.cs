@@ -35,6 +35,8 @@ public class sunLevelStardisp : MonoBehaviour {
 		} else if (stars == 1) {
 			second = third = false;
 			first = true;
+		} else {
+			first = second = third = false;
 		}
 
 		s1.sprite = (first) ? son : soff;

@@ -76,6 +76,9 @@ public class ConnectionJobTests : HostTestBase
         Assert.StartsWith("scene Splash", Show());
         Assert.Contains("[scene BotSelection]", Run("wait 3.5"));
         Assert.NotNull(Line("SearchingPanel"));
+        // The user data has arrived; the game's log keeps the password out.
+        Assert.Equal("parent@example.com", UserManager.sharedInstance.USER.email);
+        Assert.DoesNotContain(Log, l => l.Contains("secret") && !l.StartsWith("Robot:"));
     }
 
     [Fact]
@@ -144,19 +147,53 @@ public class ConnectionJobTests : HostTestBase
         server.Start(port, Path.Combine(Dir, "server"));
         try
         {
-            Start("{\"updateRequired\": true}", new Dictionary<string, string> { { "firmware.example", "127.0.0.1:" + port } });
-            Run("wait 4", "wait 5.5");
-            Assert.NotNull(Line("MandatoryUpdate"));
-            Assert.False(Logged("Robot: connected"));
-            Run("click MandatoryUpdate/Update");
-            Assert.True(Logged("Robot: updating Mico-Black"));
-            for (int i = 0; i < 50 && !Show().Contains("Download Complete"); i++)
-                Run("wait 0.2");
-            Assert.Contains("Status \"Download Complete.", Show());
+            Assert.StartsWith("Status \"Download Complete.", DownloadFirmware(port));
             Assert.Equal("Progress value=1", Line("Progress"));
             Assert.True(File.Exists(Path.Combine(Dir, "data", "diff.bin")));
         }
         finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void Firmware_that_cannot_be_downloaded_is_not_saved()
+    {
+        int port = FreePort();
+        var server = new System.Net.HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        server.Start();
+        // The firmware server names a file that it then does not have.
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            while (server.IsListening)
+            {
+                var ctx = server.GetContext();
+                byte[] body = Encoding.UTF8.GetBytes("{\"response\": \"http://127.0.0.1:" + port + "/missing.bin\"}");
+                if (ctx.Request.HttpMethod == "GET") ctx.Response.StatusCode = 404;
+                else ctx.Response.OutputStream.Write(body, 0, body.Length);
+                ctx.Response.Close();
+            }
+        });
+        try
+        {
+            Assert.StartsWith("Status \"Download failed: 404", DownloadFirmware(port));
+            Assert.False(File.Exists(Path.Combine(Dir, "data", "diff.bin")));
+        }
+        finally { server.Stop(); }
+    }
+
+    /// Update required: the update panel, then the firmware from the server on that port; the status line once it ends.
+    string DownloadFirmware(int port)
+    {
+        Start("{\"updateRequired\": true}", new Dictionary<string, string> { { "firmware.example", "127.0.0.1:" + port } });
+        Run("wait 4", "wait 5.5");
+        Assert.NotNull(Line("MandatoryUpdate"));
+        Assert.False(Logged("Robot: connected"));
+        Run("click MandatoryUpdate/Update");
+        Assert.True(Logged("Robot: updating Mico-Black"));
+        string status = null;
+        for (int i = 0; i < 50 && status == null; i++)
+            status = Run("wait 0.2", "show").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("Status \"Download "));
+        return status;
     }
 
     static int FreePort()
@@ -176,6 +213,11 @@ public class ConnectionJobTests : HostTestBase
         Device.Current.Settings.robots.Remove("Mico-Black");   // out of range since the search
         Run("click BluetoothMenuButton(Clone)", "wait 1");
         Assert.True(Logged("Robot: cannot reach Mico-Black"));
+        Assert.NotNull(Line("DeviceNOTConnectedPanel(Clone)"));
+        // The screen's own try again asks the robot once more: still out of range, it fails again.
+        BluetoothConnectionScreen.instance.OnClick_TryAgainButton_DeviceNOTConnected();
+        Run("wait 3");
+        Assert.Equal(2, Log.Count(l => l.Contains("Robot: cannot reach Mico-Black")));
         Assert.NotNull(Line("DeviceNOTConnectedPanel(Clone)"));
         Assert.Contains("[scene BotSelection]", Run("click TryAgain"));
         Run("wait 5.5", "android 8 false");
@@ -476,6 +518,12 @@ public class MenuRuleTests : HostTestBase
             PlayerPrefs.SetInt("CH_1LVL_4StarCount", stars);
         Run("click Play", "wait 1.2", "click Chapter1", "wait 1.1");
         Assert.Equal(new[] { "Star1 [" + s1 + "]", "Star2 [" + s2 + "]", "Star3 [" + s3 + "]" }, StarLines(4));
+        // Shown again once the level has no stars: all off.
+        PlayerPrefs.DeleteKey("CH_1LVL_4StarCount");
+        GameObject level = Player.Find("Level4");
+        level.SetActive(false);
+        level.SetActive(true);
+        Assert.Equal(new[] { "Star1 [starOff]", "Star2 [starOff]", "Star3 [starOff]" }, StarLines(4));
     }
 
     string[] StarLines(int level)

@@ -77,7 +77,7 @@ namespace UnityEngine
             }
         }
 
-        // scheme://host[:port] -> scheme://127.0.0.1:PORT when host is a key of EngineHost.HostMap.
+        // scheme://host[:port] -> http://127.0.0.1:PORT when host is a key of EngineHost.HostMap (the stand-ins here speak plain HTTP).
         static string MapHost(string url)
         {
             if (!Uri.TryCreate(url, UriKind.Absolute, out var uri)) return url;
@@ -86,7 +86,7 @@ namespace UnityEngine
             int start = url.IndexOf("://", StringComparison.Ordinal) + 3;
             int end = url.IndexOfAny(new[] { '/', '?', '#' }, start);
             if (end < 0) end = url.Length;
-            return url.Substring(0, start) + target + url.Substring(end);
+            return "http://" + target + url.Substring(end);
         }
 
         // While requests are in flight, a frame waits (up to its length in real time) for one to finish.
