@@ -67,5 +67,8 @@ public class LightColourSet : MonoBehaviour
         gameObject.SetActive(true);
         bColour = bdata;
         jarray = bColour.mBlockDefinition.args[0]["options"].AsArray;
+        fieldName = bColour.mBlock.inputGroup[0].field.name;
+        fieldValue = bColour.mBlock.inputGroup[0].field.value;
+        selectedColour = bColour.trans.Find("color").GetComponent<Image>().color;
     }
 }

@@ -48,7 +48,7 @@ public class objective_scrollBtn : MonoBehaviour {
 		Debug.LogError("screen index is "+i);
 		objText.text = screen[i];
 		yield return new WaitForEndOfFrame ();
-		updateText3();
+		StartCoroutine (updateText3 ());
 	}
 
 	public IEnumerator updateText3(){
@@ -91,7 +91,7 @@ public class objective_scrollBtn : MonoBehaviour {
 		for (int i = 0; i < bigT.Length; i++) {
 			objText.text = prev +" "+ bigT[i]; //Set local string as prev value of target text
 			yield return new WaitForEndOfFrame ();
-			if (textRect.rect.width >= ViewportRect.rect.width) {
+			if (textRect.rect.width >= ViewportRect.rect.width && prev != string.Empty) {
 				screen.Add (prev);
 				objText.text = prev;
 				prev = string.Empty;

@@ -109,6 +109,16 @@ public class PlayAreaJobTests : PlayAreaTestBase
     }
 
     [Fact]
+    public void Objective_with_a_word_wider_than_the_viewport_fills_all_its_words()
+    {
+        PlayLevel(1, 1);
+        LevelManager.Instance.mChapterList.mChapterInfoArray[0].levels[0].levelLine = new string('x', 70) + " then stop";
+        SceneManager.LoadScene("DemoScene");
+        Run("wait 4");
+        Assert.Contains("then stop", Text("Objective"));
+    }
+
+    [Fact]
     public void Drawer_lists_the_toolbox_blocks()
     {
         PlayLevel(3, 1, AllChapters);
@@ -231,6 +241,8 @@ public class PlayAreaJobTests : PlayAreaTestBase
         AddUnderPreset("light_pattern_color", "Lights", "LightDrawer");
         Run("click light_pattern_color(Clone)", "click PatternPopup/Panel/blue", "pick PatternPopup/PatternDropdown 1", "click PatternOK");
         FromDrawer("Lights", "LightDrawer", "light", 340, 473);
+        Run("click light(Clone)", "click ColourOK");        // no colour chosen: the block keeps its own
+        Assert.Equal("light white", Program()[3]);
         Run("click light(Clone)", "click ColourPopup/green", "click ColourOK");
         Assert.Equal(new[] { "start_block", "move forward 1", "light_pattern_color blue blink", "light green" }, Program());
         Assert.Equal("Blink", Text("light_pattern_color(Clone)/Pattern/patternText"));
