@@ -37,6 +37,7 @@ public class BlockData : MonoBehaviour
 	{
 		csf = GetComponent<ContentSizeFitter>();
 		hlg = GetComponent<HorizontalLayoutGroup>();
+		vlg = GetComponent<VerticalLayoutGroup>();
 		csf.enabled = false;
 	}
 	// Use this for initialization
@@ -152,9 +153,9 @@ public class BlockData : MonoBehaviour
 		mBlock.setPosition(trans.position.x, trans.position.y);
 	}
 
+	static System.Random random = new System.Random();
 	string RandomString(int Size)
 	{
-		System.Random random = new System.Random();
 		const string chars = "abcdefghijklmnopqrstuvwxyz0123456789";
 		var randomString = new string(Enumerable.Repeat(chars, Size)
 				  .Select(s => s[random.Next(s.Length)]).ToArray());

@@ -255,9 +255,9 @@ public class GameToolBox : MonoBehaviour {
 		bdata.isDeletable = u.isDeletable ();
 	}
 
+	static System.Random random = new System.Random();
 	string RandomString(int Size)
 	{
-		System.Random random = new System.Random();
 		string input = "abcdefghijklmnopqrstuvwxyz0123456789";
 		var chars = Enumerable.Range(0, Size)
 			.Select(x => input[random.Next(0, input.Length)]);

@@ -49,6 +49,8 @@ public class LoopBlock : DragHandler
 
     protected override void DragStart(PointerEventData ped)
     {
+        if (!m_BlockData.isMovable)
+            return;
         disableLayout();
         trans.SetParent(dragPanel, true);
         m_panelMgr.InitializeBlocks();
