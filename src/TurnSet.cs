@@ -94,10 +94,8 @@ public class TurnSet : MonoBehaviour
     }
 
     private void disableArrow() {
-        if(!stepDropdown.enabled)
-            stepDropdown.transform.Find("Arrow").gameObject.SetActive(false);
-        if(!dirDropdown.enabled)
-            dirDropdown.transform.Find("Arrow").gameObject.SetActive(false);
+        stepDropdown.transform.Find("Arrow").gameObject.SetActive(stepDropdown.enabled);
+        dirDropdown.transform.Find("Arrow").gameObject.SetActive(dirDropdown.enabled);
     }
 
      
