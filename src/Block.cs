@@ -98,6 +98,7 @@ public class Block {
     /// stays empty, so getAllConnections returns no entries.
     /// </summary>
     public Block(string id) {
+        mId = id;
         mOutputConnection = null;
         mNextConnection = new Connection(1, null);
         mPreviousConnection = new Connection(0, null);
@@ -293,9 +294,9 @@ public class Block {
 
             serializer.WriteAttributeString("id", mId);
 
-            // float.ToString() follows the current culture's number format.
-            serializer.WriteAttributeString("x", mPosition.x.ToString());
-            serializer.WriteAttributeString("y", mPosition.y.ToString());
+            // Written with the invariant culture, so the decimal point is always '.'.
+            serializer.WriteAttributeString("x", mPosition.x.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            serializer.WriteAttributeString("y", mPosition.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 
 
@@ -593,7 +594,7 @@ public abstract class Field {
         if(mType == TYPE_LABEL || mType == TYPE_IMAGE) {
             return;
         }
-        serializer.WriteStartElement("field", string.Empty , string.Empty);
+        serializer.WriteStartElement(string.Empty, "field", string.Empty);
         serializer.WriteAttributeString("name", this.mName);
         serializer.WriteValue(getSerializedValue());
         serializer.WriteEndElement();

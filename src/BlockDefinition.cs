@@ -146,8 +146,8 @@ public class BlockDefinition
 
                     JSONArray options = argsArray[i]["options"].AsArray;
                     
-                    string n = (string) options[i][0];
-                    string r = (string) options[i][1];
+                    string n = (string) options[0][0];
+                    string r = (string) options[0][1];
                     Fields fieldS = new Fields(n, r); // name, value
 
 
@@ -340,7 +340,7 @@ public class BlockDefinition
     /// </summary>
     private List<string> parseExtensions(JSONNode json)
     {
-        if(json["extensions"].Value == string.Empty) {
+        if(json["extensions"].Value == string.Empty && !(json["extensions"] is JSONArray)) {
             return new List<string>();
         }
 

@@ -3,6 +3,7 @@ using blockly;
 using SimpleJSON;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 public class BlockFactory  
@@ -32,27 +33,28 @@ public class BlockFactory
 
 				string deletableAttribute = xmlReader.GetAttribute ("deletable");
 				if (deletableAttribute != null) {
+					block.setDeletable(bool.Parse (deletableAttribute));
 				}
 
 				string disabledAttribute = xmlReader.GetAttribute ("disabled");
 				if (disabledAttribute != null) {
-					template.mIsDisabled = bool.Parse (disabledAttribute);
+					block.mDisabled = bool.Parse (disabledAttribute);
 				}
 
 				string editableAttribute = xmlReader.GetAttribute ("editable");
 				if (editableAttribute != null) {
-					template.mIsEditable = bool.Parse (editableAttribute);
+					block.setEditable (bool.Parse (editableAttribute));
 				}
 
 				string movableAttribute = xmlReader.GetAttribute ("movable");
 				if (movableAttribute != null) {
-					template.mIsMovable = bool.Parse (movableAttribute);
+					block.setMovable (bool.Parse (movableAttribute));
 				}
 
 				string x = xmlReader.GetAttribute ("x");
 				string y = xmlReader.GetAttribute ("y");
 				if (x != null && y != null) {
-					template.atPosition (float.Parse (x), float.Parse (y));
+					block.setPosition (float.Parse (x, CultureInfo.InvariantCulture), float.Parse (y, CultureInfo.InvariantCulture));
 				}
 
 				Block child = null;
@@ -62,6 +64,9 @@ public class BlockFactory
 				string inputName = string.Empty;
 				bool isShadow = true;
 				
+				if (xmlReader.IsEmptyElement) {
+					return block;
+				}
 			while( xmlReader.Read())
 			{
 
@@ -76,9 +81,13 @@ public class BlockFactory
 
 
                         child= fromXml(xmlReader, nodeName, false);
+						// The reader now stands on the child's end tag, which is not this block's.
+						continue;
 						
 					} else if (nodeName.ToLower ().Equals ("shadow")) {
 						shadow =fromXml(xmlReader, nodeName ,false);
+						shadow.mIsShadow = true;
+						continue;
 					} else if (nodeName.ToLower ().Equals ("field")) {
 						fieldName = xmlReader.GetAttribute ("name");
 
@@ -95,9 +104,9 @@ public class BlockFactory
 					nodeName =xmlReader.LocalName;
 					Debug.Log("Element "+nodeName+" "+type+" "+count+" "+xmlReader.NodeType);
 					if (nodeName.ToLower ().Equals ("block")&& type!=null) {
-						continue;
+						return block;
 					} else if (nodeName.ToLower ().Equals ("shadow") && type!=string.Empty) {
-						continue;
+						return block;
 					} else if (nodeName.ToLower ().Equals ("next")) {
 						Debug.Log("next 1");
 						Connection nextConnection = block.getNextConnection ();
@@ -111,6 +120,7 @@ public class BlockFactory
 						if (fieldName != string.Empty) {
 							var field =new Fields(fieldName, fieldValue);
 							block.fields.Add (field);
+							block.inputGroup.Add(new InputGroup(field,null));
 						}
 						
 					} else if (nodeName.ToLower ().Equals ("value") || nodeName.ToLower ().Equals ("statement")) {
@@ -119,6 +129,8 @@ public class BlockFactory
 						input.type = nodeName;
 						input.nextBlock =child;
 						input.shadow=shadow;
+						block.inputs.Add(input);
+						block.inputGroup.Add(new InputGroup(null,input));
 						inputName =string.Empty;
 						child = null;
 						shadow=null;
@@ -150,7 +162,7 @@ public class BlockFactory
 				string disabledAttribute = getAttributes(node,  "disabled");
 				if (disabledAttribute != null) {
 					template.mIsDisabled = bool.Parse (disabledAttribute);
-					block.setDeletable(bool.Parse(disabledAttribute));
+					block.mDisabled = bool.Parse(disabledAttribute);
 				}
 
 				string editableAttribute =getAttributes(node, "editable");
@@ -166,7 +178,7 @@ public class BlockFactory
 				string x = getAttributes(node, "x");
 				string y = getAttributes(node, "y");
 				if (x != null && y != null) {
-					block.setPosition (float.Parse (x), float.Parse (y));
+					block.setPosition (float.Parse (x, CultureInfo.InvariantCulture), float.Parse (y, CultureInfo.InvariantCulture));
 				}
 
 				Block child = null;
@@ -241,8 +253,12 @@ public class BlockFactory
                     if (name.ToLower().Equals("value"))
                     {
 						var xml =new XmlDocument();
-						xml.LoadXml(item.InnerXml);
+						xml.LoadXml(item.FirstChild.OuterXml);
                             shadow = fromXml1(xml);
+						// A block saved beside the shadow is the input's attached block.
+						if (shadow.isShadow() && item["block"] != null) {
+							child = fromXml1(item["block"]);
+						}
                     }
                     var input = new Block_Inputs ();
 						input.name =inputName;

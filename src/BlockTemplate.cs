@@ -60,6 +60,12 @@ public class BlockTemplate  {
 
 		public BlockTemplate(BlockTemplate src) {
 				mTypeName = src.mTypeName;
+				mDefinition = src.mDefinition;
+				mCopySource = src.mCopySource;
+				mPosition = src.mPosition;
+				mMutation = src.mMutation;
+				mNextChild = src.mNextChild;
+				mNextShadow = src.mNextShadow;
 				mId = src.mId;
 				mIsShadow = src.mIsShadow;
 				mIsCollapsed = src.mIsCollapsed;
@@ -69,7 +75,7 @@ public class BlockTemplate  {
 				mInlineInputs = src.mInlineInputs;
 				mIsMovable = src.mIsMovable;
 				mCommentText = src.mCommentText;
-				mFieldValues = src.mFieldValues;
+				mFieldValues = src.mFieldValues == null ? null : new List<FieldValue>(src.mFieldValues);
 		}
 		public static string TAG = "BlockTemplate";
 

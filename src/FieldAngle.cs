@@ -11,11 +11,11 @@ public class FieldAngle : Field {
 		return new FieldAngle(name, (int)json["angle"]);
 	}
 
-	public FieldAngle(string name, int angle):base(name, angle) {
+	public FieldAngle(string name, int angle):base(name, TYPE_ANGLE) {
 		mAngle = angle;
 	}
 
-	public string getSerializedValue() {
+	public override string getSerializedValue() {
 		return mAngle.ToString();
 	}
 }

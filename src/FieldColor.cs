@@ -9,11 +9,11 @@ public class FieldColor : Field {
 		string name = (string)json["name"];
 		 int color = DEFAULT_COLOR;
 		 int cl = json["colour"].AsInt;
-		return new FieldColor(name, color);
+		return new FieldColor(name, json["colour"] is JSONNumber ? cl : color);
 	}
 
 	public FieldColor(string name) :this(name, DEFAULT_COLOR ){/* no-op */}
-	public FieldColor(string name, int color):base(name, color) {
+	public FieldColor(string name, int color):base(name, TYPE_COLOR) {
 		mColor = color;
 	}
     public override string getSerializedValue() {

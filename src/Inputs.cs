@@ -109,13 +109,13 @@ public class Inputs {
 			if(mConnection!=null){
 				if((mConnection.mTargetConnection!=null) || (mConnection.mTargetShadowConnection!=null)){
 					serializer.WriteStartElement(tag);
-					serializer.WriteStartAttribute("name", String.Empty, String.Empty);
-					Block b = mConnection.mTargetShadowConnection.mBlock;
+					serializer.WriteStartAttribute(String.Empty, "name", String.Empty);
+					Block b = mConnection.getShadowBlock();
 					if(b!=null){
 					}
 
-					if(b != mConnection.mTargetConnection.mBlock){
-						b = mConnection.mTargetConnection.mBlock;
+					if(b != mConnection.getTargetBlock()){
+						b = mConnection.getTargetBlock();
 						if(b != null){
 							Debug.Log("Fatal error");
 						}
@@ -135,7 +135,7 @@ public class Inputs {
 		object mObject = json[checksKey];
 		if(mObject == null) {
 			checks = null;
-		}else if(mObject is JSONObject) {
+		}else if(mObject is JSONArray) {
 			JSONArray checksArray = (JSONArray)mObject;
 			if(checksArray!=null){
 				int arrayCount = checksArray.Count;

@@ -1,8 +1,12 @@
 // Tests of the block model: Blockly XML to blocks and back, JSON block definitions, the workspace's connection search.
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Xml;
 using blockly;
+using SimpleJSON;
 using Xunit;
 
 public class BlockModelTests
@@ -108,6 +112,86 @@ public class BlockModelTests
         Assert.True(move.inputGroup[1].field.isEditable);
     }
 
+    [Fact]
+    public void XmlReaderMethodLoadsTheSameStack()
+    {
+        XmlReader reader = XmlReader.Create(new StringReader(Program));
+        reader.ReadToDescendant("block");
+        Block start = new BlockFactory().fromXml(reader, "block", false);
+
+        Assert.Equal(Expected.Substring(0, Expected.IndexOf('|') + 1), Describe(new List<Block> { start }));
+    }
+
+    [Fact]
+    public void BothXmlReadersApplyAttributesAndReadEmptyBlocks()
+    {
+        const string xml = "<block type=\"move\" x=\"40\" y=\"60\" deletable=\"false\" editable=\"false\" movable=\"false\" disabled=\"true\"><next><block type=\"turn\"/></next></block>";
+        Block read = new BlockFactory().fromXml(XmlReader.Create(new StringReader(xml)), "block", true);
+        foreach (Block b in new[] { read, BlocklyXmlHelper.Instance.loadBlocksFromXml(xml)[0] })
+        {
+            Assert.Equal("True False False False 60 turn", $"{b.isDisabledBlock()} {b.isDeletable()} {b.isEditable()} {b.isMovable()} {b.getPosition().y} {b.getNextBlock().mType}");
+        }
+    }
+
+    [Fact]
+    public void XmlKeepsIdAndDecimalPositionUnderACommaCulture()
+    {
+        CultureInfo was = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var block = new Block("b7");
+            block.setPosition(1.5f, 2f);
+            BlocklyXmlHelper.writeToXmlImpl(new List<Block> { block });
+
+            Assert.Contains("id=\"b7\" x=\"1.5\"", BlocklyXmlHelper.XMLstring);
+            Assert.Equal(1.5f, BlocklyXmlHelper.Instance.loadBlocksFromXml(BlocklyXmlHelper.XMLstring)[0].getPosition().x);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = was;
+        }
+    }
+
+    [Fact]
+    public void XmlValueWithShadowAndBlockKeepsBoth()
+    {
+        Block repeat = BlocklyXmlHelper.Instance.loadBlocksFromXml(
+            "<block type=\"controls_repeat_ext\"><value name=\"TIMES\"><shadow type=\"math_number\"><field name=\"NUM\">3</field></shadow>" +
+            "<block type=\"math_number\"><field name=\"NUM\">5</field></block></value></block>")[0];
+        Block_Inputs times = repeat.inputGroup[0].blockInputs;
+
+        Assert.Equal("3 5", times.shadow.fields[0].value + " " + times.nextBlock.fields[0].value);
+    }
+
+    [Fact]
+    public void FieldsAndInputsWriteTheirXml()
+    {
+        var input = new Inputs.InputValue("V", new List<Field>(), Inputs.ALIGN_LEFT, null);
+        input.getConnection().mTargetConnection = new Block().getOutputConnection(); // attached, no shadow
+        var text = new StringBuilder();
+        using (XmlWriter writer = XmlWriter.Create(text, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment }))
+        {
+            FieldColor.fromJson(JSON.Parse("{\"name\":\"C\",\"colour\":0}").AsObject).serialize(writer);
+            new FieldAngle("A", 0).serialize(writer);
+            input.serialize(writer, IOOptions.WRITE_ALL_DATA);
+        }
+
+        Assert.StartsWith("<field name=\"C\">0</field><field name=\"A\">0</field><value", text.ToString());
+    }
+
+    [Fact]
+    public void TemplateCopyKeepsItsStateAndOwnsItsFieldValues()
+    {
+        var source = new BlockTemplate().atPosition(3, 4).withFieldValue("A", "1");
+        source.mMutation = "<mutation/>";
+        BlockTemplate copy = new BlockTemplate(source).withFieldValue("B", "2");
+
+        Assert.Single(source.mFieldValues);
+        Assert.Equal(3f, copy.mPosition.x);
+        Assert.Equal("<mutation/>", copy.mMutation);
+    }
+
     const string MoveJson =
         "{\"type\":\"move\",\"message0\":\"move %1 %2\",\"args0\":[" +
         "{\"type\":\"field_dropdown\",\"name\":\"DIRECTION\",\"options\":[[\"Forward\",\"forward\"],[\"Backward\",\"backward\"]]}," +
@@ -148,6 +232,20 @@ public class BlockModelTests
         Assert.Equal(Inputs.TYPE_VALUE, inputs.Find(i => i.mName == "TIMES").getType());
         Assert.Equal(Inputs.TYPE_STATEMENT, inputs.Find(i => i.mName == "DO").getType());
         Assert.Equal(Connection.CONNECTION_TYPE_NEXT, inputs.Find(i => i.mName == "DO").getConnection().getType());
+    }
+
+    [Fact]
+    public void JsonDefinitionReadsExtensionsChecksAndFirstDropdownOption()
+    {
+        var def = new BlockDefinition(
+            "{\"type\":\"t\",\"message0\":\"%1 %2\",\"args0\":[{\"type\":\"input_value\",\"name\":\"V\",\"check\":[\"Number\"]}," +
+            "{\"type\":\"field_dropdown\",\"name\":\"D\",\"options\":[[\"One\",\"1\"],[\"Two\",\"2\"]]}],\"extensions\":[\"e1\",\"e2\"]}");
+        var text = new Connection(Connection.CONNECTION_TYPE_OUTPUT, new[] { "String" });
+        text.setBlock(new Block());
+
+        Assert.Equal(new List<string> { "e1", "e2" }, def.mExtensionNames);
+        Assert.Equal("1", def.inGroups[0].field.value);
+        Assert.False(def.createInputList(new BlockFactory())[0].getConnection().canConnect(text));
     }
 
     [Fact]
