@@ -303,7 +303,7 @@ public class BlockDefinition
                         // trimming, such as those from double spaces, add no label.
                         if (label != string.Empty)
                         {
-                        fields.Add(new FieldLabel(null, token));
+                        fields.Add(new FieldLabel(null, label));
 
                         }
 

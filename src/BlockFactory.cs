@@ -383,7 +383,7 @@ public class BlockFactory
 
 				Debug.Log("Definition \"" + typeName + "\" already defined. Prior must remove first.");
 			}
-			this.mDefinitions.Add(typeName, definition);
+			this.mDefinitions[typeName] = definition;
 
 
 	}

@@ -88,6 +88,10 @@ public class Connection {
                 return;
             }
             checkConnection(target);
+            // A target joined elsewhere leaves its old partner first.
+            if (target.isConnected()) {
+                target.disconnect();
+            }
             connectInternal(target);
         
 			target.connectInternal(this);

@@ -49,7 +49,7 @@ public class FieldDropdown : Field {
 		public FieldDropdown(string name, Options options):base(name, TYPE_DROPDOWN) {
 			setOptions( (options != null) ? options
 							: new Options( new List<Option>()));
-			if (options != null) {
+			if (options != null && options.mOptionList.Count > 0) {
 				mSelectedIndex = 0;
 				mSelectedOption = options.mOptionList[mSelectedIndex];
 			}
@@ -96,7 +96,7 @@ public class FieldDropdown : Field {
 					mSelectedIndex = -1;
 					mSelectedOption = null;
 			} else {
-					int index = mOptions.mOptionList.FindIndex( f=> f.displayName == newValue);
+					int index = mOptions.mOptionList.FindIndex( f=> f.value == newValue);
 							if (index == -1){
 									index = 0;
 							}

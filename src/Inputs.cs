@@ -205,6 +205,7 @@ public class Inputs {
 		case "RIGHT":
 			return Inputs.ALIGN_RIGHT;
 		case "CENTER":
+		case "CENTRE":
 			return Inputs.ALIGN_CENTER;
 		default:
 			return Inputs.ALIGN_LEFT;
@@ -234,7 +235,7 @@ public class Inputs {
 		public InputValue(string name,List<Field> fields,int align,string [] checks):base(name,Inputs.TYPE_VALUE,fields,align,new Connection(2,checks)){
 		}
 
-		public InputValue(JSONObject json,List<Field> fields):this((string)json["name"],fields,(int)json["align"],Inputs.getChecksFromJson(json,"check")){
+		public InputValue(JSONObject json,List<Field> fields):this((string)json["name"],fields,stringToAlignment((string)json["align"]),Inputs.getChecksFromJson(json,"check")){
 		}
 
 		public InputValue(InputValue inv):base(inv){
@@ -253,7 +254,7 @@ public class Inputs {
 		public InputStatement(InputStatement ins):base(ins){
 		}
 
-		public InputStatement(JSONObject json,List <Field> fields):this((string)json["name"],fields,(int)json["align"],Inputs.getChecksFromJson(json,"check")){
+		public InputStatement(JSONObject json,List <Field> fields):this((string)json["name"],fields,stringToAlignment((string)json["align"]),Inputs.getChecksFromJson(json,"check")){
 		}
 
 		public void serialize(XmlWriter serializer,IOOptions options){
