@@ -109,13 +109,13 @@ public class Inputs {
 			if(mConnection!=null){
 				if((mConnection.mTargetConnection!=null) || (mConnection.mTargetShadowConnection!=null)){
 					serializer.WriteStartElement(tag);
-					serializer.WriteStartAttribute("name", String.Empty, String.Empty);
-					Block b = mConnection.mTargetShadowConnection.mBlock;
+					serializer.WriteStartAttribute(String.Empty, "name", String.Empty);
+					Block b = mConnection.getShadowBlock();
 					if(b!=null){
 					}
 
-					if(b != mConnection.mTargetConnection.mBlock){
-						b = mConnection.mTargetConnection.mBlock;
+					if(b != mConnection.getTargetBlock()){
+						b = mConnection.getTargetBlock();
 						if(b != null){
 							Debug.Log("Fatal error");
 						}
@@ -135,7 +135,7 @@ public class Inputs {
 		object mObject = json[checksKey];
 		if(mObject == null) {
 			checks = null;
-		}else if(mObject is JSONObject) {
+		}else if(mObject is JSONArray) {
 			JSONArray checksArray = (JSONArray)mObject;
 			if(checksArray!=null){
 				int arrayCount = checksArray.Count;
@@ -205,6 +205,7 @@ public class Inputs {
 		case "RIGHT":
 			return Inputs.ALIGN_RIGHT;
 		case "CENTER":
+		case "CENTRE":
 			return Inputs.ALIGN_CENTER;
 		default:
 			return Inputs.ALIGN_LEFT;
@@ -234,7 +235,7 @@ public class Inputs {
 		public InputValue(string name,List<Field> fields,int align,string [] checks):base(name,Inputs.TYPE_VALUE,fields,align,new Connection(2,checks)){
 		}
 
-		public InputValue(JSONObject json,List<Field> fields):this((string)json["name"],fields,(int)json["align"],Inputs.getChecksFromJson(json,"check")){
+		public InputValue(JSONObject json,List<Field> fields):this((string)json["name"],fields,stringToAlignment((string)json["align"]),Inputs.getChecksFromJson(json,"check")){
 		}
 
 		public InputValue(InputValue inv):base(inv){
@@ -253,7 +254,7 @@ public class Inputs {
 		public InputStatement(InputStatement ins):base(ins){
 		}
 
-		public InputStatement(JSONObject json,List <Field> fields):this((string)json["name"],fields,(int)json["align"],Inputs.getChecksFromJson(json,"check")){
+		public InputStatement(JSONObject json,List <Field> fields):this((string)json["name"],fields,stringToAlignment((string)json["align"]),Inputs.getChecksFromJson(json,"check")){
 		}
 
 		public void serialize(XmlWriter serializer,IOOptions options){
