@@ -381,7 +381,7 @@ public class BlockFactory
 			if (this.mDefinitions.ContainsKey(typeName))
 			{
 
-				Debug.Log("Definition \"" + typeName + "\" already defined. Prior must remove first.");
+				Debug.Log("Definition \"" + typeName + "\" already defined. The new one replaces it.");
 			}
 			this.mDefinitions[typeName] = definition;
 
