@@ -231,8 +231,7 @@ public class AndroidInterface : MonoBehaviour
     }
     public void getMessage(string s)
     {
-        AndroidUnityData message = new AndroidUnityData();
-        message = JsonUtility.FromJson<AndroidUnityData>(s);
+        AndroidUnityData message = JsonUtility.FromJson<AndroidUnityData>(s);
         print ("Callback " + message.code+ " Response is: " + (message.code == 31 ? "(user data)" : s));
 
         switch (message.code)
@@ -458,9 +457,8 @@ public class AndroidInterface : MonoBehaviour
 
     public void InitA2DP()
     {
-      string s = botName;
         print("Bot name " + botName);
-        ixtenorAndroidInterface.Call("getEvent", GetControlString(16, null, s, false));
+        ixtenorAndroidInterface.Call("getEvent", GetControlString(16, null, botName, false));
     }
 
     public void DisconnectA2DP()

@@ -119,8 +119,7 @@ public class BatteryCam : MonoBehaviour
     public bool isBettryPopUp()
     {
         // Uses activeSelf, so it reports the popup's own flag even if a parent is inactive.
-        bool flag = lowBattry.activeSelf ? true : false;
-        return flag;
+        return lowBattry.activeSelf;
     }
 
     public void shieldPlay()

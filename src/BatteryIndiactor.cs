@@ -91,7 +91,7 @@ public class BatteryIndiactor : MonoBehaviour
     void SetBatteryLevel(int level)
     {
         // For example, a level of 45 gives a fill of 0.45.
-        status.fillAmount = (float)level / 100f;
+        status.fillAmount = level / 100f;
         SetBatteryColor(batteryHigh);
     }
 
@@ -120,7 +120,7 @@ public class BatteryIndiactor : MonoBehaviour
             // The fill is rounded to tenths. Level 37 gives 0.37, then "0.4", then 0.4; the steps
             // continue 47, 57, up to 97, which rounds to 1.0. At 107, 1.1 is clamped to 1 by
             // fillAmount.
-            float lvl_ = (float)lvl / 100f;
+            float lvl_ = lvl / 100f;
             status.fillAmount = float.Parse(lvl_.ToString("F1"));
 
             // Once the level reaches 100 or more, the animation restarts from the real cached

@@ -57,9 +57,9 @@ public class Block {
     public string mComment;
     public bool mInputsInline;
  public Block() {
-        mOutputConnection = new Connection(3, null);
-        mNextConnection = new Connection(1, null);
-        mPreviousConnection = new Connection(0, null);
+        mOutputConnection = new Connection(Connection.CONNECTION_TYPE_OUTPUT, null);
+        mNextConnection = new Connection(Connection.CONNECTION_TYPE_NEXT, null);
+        mPreviousConnection = new Connection(Connection.CONNECTION_TYPE_PREVIOUS, null);
 
         mNextConnection.setBlock(this);
         mPreviousConnection.setBlock(this);
@@ -100,8 +100,8 @@ public class Block {
     public Block(string id) {
         mId = id;
         mOutputConnection = null;
-        mNextConnection = new Connection(1, null);
-        mPreviousConnection = new Connection(0, null);
+        mNextConnection = new Connection(Connection.CONNECTION_TYPE_NEXT, null);
+        mPreviousConnection = new Connection(Connection.CONNECTION_TYPE_PREVIOUS, null);
 
         mNextConnection.setBlock(this);
         mPreviousConnection.setBlock(this);
@@ -124,9 +124,9 @@ public class Block {
         }
         mEventWorkspaceId = eventWorkspaceId;
         if (mNextConnection != null) {
-            Block mNextBlock = mNextConnection.getTargetBlock();
-            if (mNextBlock != null) {
-                mNextBlock.setEventWorkspaceId(mEventWorkspaceId);
+            Block nextBlock = mNextConnection.getTargetBlock();
+            if (nextBlock != null) {
+                nextBlock.setEventWorkspaceId(mEventWorkspaceId);
                  
 
             }

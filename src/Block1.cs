@@ -183,11 +183,10 @@ public class Block1 : DragHandler
             distanceArray[i] = Vector3.Distance(pp, anchorlist[i]);
         }
         int min = System.Array.IndexOf(distanceArray, distanceArray.Min());
-        int sixthAnchor = min;
         AnchorData returnData = new AnchorData();
-        returnData.anchor_type = sixthAnchor;
+        returnData.anchor_type = min;
         returnData.distance = distanceArray[returnData.anchor_type];
-        returnData.anchor = anchorlist[sixthAnchor];
+        returnData.anchor = anchorlist[min];
         return returnData;
     }
 
@@ -309,14 +308,14 @@ public class Block1 : DragHandler
 
     void fitInLoopBlock(BlockData bdata, BlockData cl)
     {
-        int ix11 = cl.trans.GetSiblingIndex();
-        for (int ixm = 0; bdata != null && ixm < 20; ixm++, bdata = bdata.next)
+        int siblingIndex = cl.trans.GetSiblingIndex();
+        for (int i = 0; bdata != null && i < 20; i++, bdata = bdata.next)
         {
             bdata.isLoopStatement = true;
             bdata.LoopParent = cl.LoopParent;
             bdata.trans.parent = cl.LoopParent.trans;
-            bdata.trans.SetSiblingIndex(ix11 + 1);
-            ix11 = bdata.trans.GetSiblingIndex();
+            bdata.trans.SetSiblingIndex(siblingIndex + 1);
+            siblingIndex = bdata.trans.GetSiblingIndex();
         }
         StartCoroutine(waitAndSetNext(cl.LoopParent));
     }
@@ -335,7 +334,7 @@ public class Block1 : DragHandler
 
     public void MakeParent(BlockData bdata, Transform tt)
     {
-        BlockData tt222 = bdata;
+        BlockData startBlock = bdata;
         bdata.trans.parent = tt;
         if (bdata.next != null && ix < 1000)
         {
@@ -344,10 +343,10 @@ public class Block1 : DragHandler
             bdata = bdata.next;
             ix++;
         }
-        if (tt222.right != null && ix < 1000)
+        if (startBlock.right != null && ix < 1000)
         {
-            MakeParent(tt222.right, tt);
-            tt222 = tt222.right;
+            MakeParent(startBlock.right, tt);
+            startBlock = startBlock.right;
             ix++;
         }
     }

@@ -76,8 +76,7 @@ public class BlockData : MonoBehaviour
 	public void setAnchors()
 	{
 		anchorpoint = new List<Vector3>();
-		var vs = mBlock.mType;
-		switch (vs)
+		switch (mBlock.mType)
 		{
 			case "controls_repeat_ext":
 				Vector3 center = trans.position;
@@ -125,8 +124,7 @@ public class BlockData : MonoBehaviour
 
 	public bool VSnapPossible(BlockData p1, BlockData p2)
 	{
-		bool a = p1.UpConnector && p2.DownConnector ? true : false;
-			return a;
+		return p1.UpConnector && p2.DownConnector;
 	}
 
 	public bool HSnapPossible(BlockData p1, BlockData p2)
@@ -144,9 +142,9 @@ public class BlockData : MonoBehaviour
 	public void MakeBlock()
 	{
 
-		BlockFactory mColorFactory = new BlockFactory();
+		BlockFactory factory = new BlockFactory();
 		mBlockDefinition = new BlockDefinition(blockJson.text);
-		mBlock = new Block(mColorFactory, this.mBlockDefinition, "", false);
+		mBlock = new Block(factory, this.mBlockDefinition, "", false);
 		mBlock.inputGroup = mBlockDefinition.inGroups;
 		mBlock = BlocklyXmlHelper.Instance.loadBlocksFromXml(blockXML.text)[0];
 		mBlock.mId = RandomString(7);
@@ -157,9 +155,8 @@ public class BlockData : MonoBehaviour
 	string RandomString(int Size)
 	{
 		const string chars = "abcdefghijklmnopqrstuvwxyz0123456789";
-		var randomString = new string(Enumerable.Repeat(chars, Size)
+		return new string(Enumerable.Repeat(chars, Size)
 				  .Select(s => s[random.Next(s.Length)]).ToArray());
-		return new string(randomString.ToCharArray());
 	}
 
 

@@ -217,7 +217,7 @@ public class Connection {
 		float xDiff = mPosition.x - other.getPosition().x;
 		float yDiff = mPosition.y - other.getPosition().y;
         
-            return Math.Sqrt((double)(xDiff * xDiff + yDiff * yDiff));
+            return Math.Sqrt(xDiff * xDiff + yDiff * yDiff);
 }
 
 /**
