@@ -23,8 +23,7 @@ public class menuActivation : MonoBehaviour {
 		string xmlToolBox = LevelManager.Instance.getToolBoxBlock ();
 		List<Block> info = blockly.BlocklyXmlHelper.Instance.loadBlocksFromXml (xmlToolBox);
 		for (int i = 0; i < info.Count; i++) {
-			Block bl = info [i];
-			traverse (bl);
+			traverse (info [i]);
 		}
 
 		yield return new WaitForEndOfFrame( );	
@@ -65,12 +64,10 @@ public class menuActivation : MonoBehaviour {
 	}
 
 	bool isLightDrawer(){
-		bool s = LevelBlockList.Contains("light_pattern_color")?true:false;
-		return s;
+		return LevelBlockList.Contains("light_pattern_color")?true:false;
 	}
 
 	bool isDriveDrawer(){
-		bool s = LevelBlockList.Contains("move") || LevelBlockList.Contains("turn")?true:false;
-		return s;
+		return LevelBlockList.Contains("move") || LevelBlockList.Contains("turn")?true:false;
 	}
 }
