@@ -15,8 +15,7 @@ public class ExpressionList{
 	}
 	public string GetJsonArray()
 	{
-		string str = JsonUtility.ToJson (this);
-		return str;
+		return JsonUtility.ToJson (this);
 	}
 
 }
