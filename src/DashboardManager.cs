@@ -335,9 +335,7 @@ public class DashboardManager : MonoBehaviour {
 
 	string GetUser()
 	{
-		string user = string.Empty;
-		user = UserManager.sharedInstance.USER.parent_user_id;
-		return user;
+		return UserManager.sharedInstance.USER.parent_user_id;
 	}
 
 	[ContextMenu("printJson")]
