@@ -339,7 +339,7 @@ public class DashboardManager : MonoBehaviour {
 	}
 
 	[ContextMenu("printJson")]
-	public void dasdkj()
+	public void printJson()
 	{
 
 		string dataToSave = JsonUtility.ToJson(dataSet);
@@ -347,7 +347,7 @@ public class DashboardManager : MonoBehaviour {
 	}
 
 	[ContextMenu("userdataJson")]
-	public void dkkld()
+	public void userdataJson()
 	{
 		string dataToSave = JsonUtility.ToJson(uArray);
 		print(	dataToSave);
