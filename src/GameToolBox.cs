@@ -177,8 +177,8 @@ public class GameToolBox : MonoBehaviour {
 			stp.SetActive (u.inputGroup [1].field.isVisibe);
 			dir.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [0].field.isEditable);
 			stp.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [1].field.isEditable);
-			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = (string)a1 [indexVal1] [0];
-			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = (string)a2 [indexVal2] [0];
+			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a1 [indexVal1] [0];
+			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a2 [indexVal2] [0];
 
 
 		} else if (u.getType () == "turn")
@@ -189,8 +189,8 @@ public class GameToolBox : MonoBehaviour {
 			stp.SetActive (u.inputGroup [1].field.isVisibe);
 			dir.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [0].field.isEditable);
 			stp.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [1].field.isEditable);
-			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = (string)a1 [indexVal1] [0];
-			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = (string)a2 [indexVal2] [0];
+			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a1 [indexVal1] [0];
+			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a2 [indexVal2] [0];
 			// A 360 turn is shown as a "Rotate" block with its step selector hidden. A direction
 			// of right becomes "Clockwise" and left becomes "Anti-Clockwise". Any other direction
 			// keeps its option label.
@@ -244,7 +244,7 @@ public class GameToolBox : MonoBehaviour {
 			go.transform.Find ("color/Arrow").gameObject.SetActive (u.inputGroup [0].field.isEditable);
 			go.transform.Find ("Pattern/Arrow").gameObject.SetActive (u.inputGroup [1].field.isEditable);
 			go.transform.Find ("color").GetComponent<UnityEngine.UI.Image> ().color = col;
-			go.transform.Find ("Pattern/patternText").GetComponent<UnityEngine.UI.Text> ().text =(string) a2 [indexVal2] [0];
+			go.transform.Find ("Pattern/patternText").GetComponent<UnityEngine.UI.Text> ().text = a2 [indexVal2] [0];
 
 		}
 		// Each copy gets a fresh 7-character id drawn from lowercase letters and digits.

@@ -29,15 +29,15 @@ public class MoveSet : MonoBehaviour
     public void dropDownMoveOrTurn(int option)
     {
         print("Selected Value Move === " + option);
-        selectedDir = (string)dirArray[option][0];
-        dirvalue = (string)dirArray[option][1];
+        selectedDir = dirArray[option][0];
+        dirvalue = dirArray[option][1];
     }
 
     public void dropDownStepOrDegree(int option)
     {
         print("Selected Value step=== " + option);
-        selectedStep = (string)stepArray[option][0];
-        stepvalue = (string)stepArray[option][1];
+        selectedStep = stepArray[option][0];
+        stepvalue = stepArray[option][1];
     }
 
     public void SetMoveOrTurn(BlockData bdata)
@@ -55,8 +55,8 @@ public class MoveSet : MonoBehaviour
 
         for (int i = 0; i < dirArray.Count; i++)
         {
-            string s = (string)(dirArray[i][0]);
-            string strvalue = (string)(dirArray[i][1]);
+            string s = dirArray[i][0];
+            string strvalue = dirArray[i][1];
             if (MoveOrTurn.mBlock.inputGroup[0].field.value == strvalue) {
                 FetchedDir = i;
             }
@@ -64,8 +64,8 @@ public class MoveSet : MonoBehaviour
         }
         for (int i = 0; i < stepArray.Count; i++)
         {
-            string s = (string)(stepArray[i][0]);
-            string strvalue = (string)(stepArray[i][1]);
+            string s = stepArray[i][0];
+            string strvalue = stepArray[i][1];
             if (MoveOrTurn.mBlock.inputGroup[1].field.value == strvalue) {
                 FetchedStep = i;
             }
@@ -81,10 +81,10 @@ public class MoveSet : MonoBehaviour
         stepDropdown.RefreshShownValue();
         dirDropdown.value = FetchedDir;
         stepDropdown.value = FetchedStep;
-        selectedDir = (string)dirArray[FetchedDir][0];
-        dirvalue = (string)dirArray[FetchedDir][1];
-        selectedStep = (string)stepArray[FetchedStep][0];
-        stepvalue = (string)stepArray[FetchedStep][1];
+        selectedDir = dirArray[FetchedDir][0];
+        dirvalue = dirArray[FetchedDir][1];
+        selectedStep = stepArray[FetchedStep][0];
+        stepvalue = stepArray[FetchedStep][1];
     }
 
     public void AssignMoveOrTurn() {

@@ -28,14 +28,14 @@ public class TurnSet : MonoBehaviour
 
     public void dropDownMoveOrTurn(int option)
     {
-        selectedDir = (string)dirArray[option][0];
-        dirvalue = (string)dirArray[option][1];
+        selectedDir = dirArray[option][0];
+        dirvalue = dirArray[option][1];
     }
 
     public void dropDownStepOrDegree(int option)
     {
-        selectedStep = (string)stepArray[option][0];
-        stepvalue = (string)stepArray[option][1];
+        selectedStep = stepArray[option][0];
+        stepvalue = stepArray[option][1];
     }
     public void SetMoveOrTurn(BlockData bdata)
     {
@@ -52,8 +52,8 @@ public class TurnSet : MonoBehaviour
 
         for (int i = 0; i < dirArray.Count; i++)
         {
-            string s = (string)(dirArray[i][0]);
-            string strvalue = (string)(dirArray[i][1]);
+            string s = dirArray[i][0];
+            string strvalue = dirArray[i][1];
             if (MoveOrTurn.mBlock.inputGroup[0].field.value == strvalue) {
                 fetchedDir = i;
             }
@@ -61,8 +61,8 @@ public class TurnSet : MonoBehaviour
         }
         for (int i = 0; i < stepArray.Count; i++)
         {
-            string s = (string)(stepArray[i][0]);
-            string strvalue = (string)(stepArray[i][1]);
+            string s = stepArray[i][0];
+            string strvalue = stepArray[i][1];
             if (MoveOrTurn.mBlock.inputGroup[1].field.value == strvalue) {
                 fetchedStep = i;
             }
@@ -78,10 +78,10 @@ public class TurnSet : MonoBehaviour
         stepDropdown.RefreshShownValue();
         dirDropdown.value = fetchedDir;
         stepDropdown.value = fetchedStep;
-        selectedDir = (string)dirArray[fetchedDir][0];
-        dirvalue = (string)dirArray[fetchedDir][1];
-        selectedStep = (string)stepArray[fetchedStep][0];
-        stepvalue = (string)stepArray[fetchedStep][1];
+        selectedDir = dirArray[fetchedDir][0];
+        dirvalue = dirArray[fetchedDir][1];
+        selectedStep = stepArray[fetchedStep][0];
+        stepvalue = stepArray[fetchedStep][1];
     }
 
     public void AssignMoveOrTurn() {

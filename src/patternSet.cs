@@ -61,7 +61,7 @@ public class patternSet : MonoBehaviour
     public void SetPattertValue(int i)
     {
         patternVal = patterDropDown.options[i].text;
-        patternXMLvalue = (string)jarray[i][1];
+        patternXMLvalue = jarray[i][1];
         print("XML pattern = " + patternXMLvalue);
     }
 

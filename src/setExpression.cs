@@ -47,7 +47,7 @@ public class setExpression : MonoBehaviour {
 		for (int i = 0; i < jArray.Count ; i++) {
 
 			if (expValue.text == jArray [i] [0]) {
-				expBlock.mBlock.inputGroup [0].field.value = (string)jArray [i] [1];
+				expBlock.mBlock.inputGroup [0].field.value = jArray [i] [1];
 				break;
 
 			}
