@@ -50,8 +50,7 @@ public class BlockHandler : MonoBehaviour
 		if(dist.Length > 0)
 		{
 			int index = Array.IndexOf<float>(dist, dist.Min()) ;
-			Transform trans = tempArray[index];
-			return trans;
+			return tempArray[index];
 		}
 		return null;
 	}

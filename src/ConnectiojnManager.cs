@@ -42,8 +42,7 @@ public class ConnectiojnManager : MonoBehaviour
     {
         mExecution.Clear();
         mExecution.TrimExcess();
-        Block mCurrent = StartBlock.GetComponent<BlockData>().mBlock;
-        AddToExecution(mCurrent);
+        AddToExecution(StartBlock.GetComponent<BlockData>().mBlock);
 
     }
 

@@ -14,8 +14,7 @@ public class DropDownGenerator : MonoBehaviour {
     static Dictionary<string, int> dl;
     public void OnClickThis()
     {
-        var chk = block.mBlock.mType;
-        switch (chk)
+        switch (block.mBlock.mType)
         {
             case "light":
                 MenuManager.Instance.OpenColourMenu(block);

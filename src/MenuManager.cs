@@ -91,8 +91,7 @@ public class MenuManager : MonoBehaviour
     {
         PanelManager.Instance.InitializeExecution();
         ConnectiojnManager.Instance.createExecutionList();
-        List<Block> mExecution = ConnectiojnManager.Instance.mExecution;
-        blockly.BlocklyXmlHelper.writeToXmlImpl(mExecution);
+        blockly.BlocklyXmlHelper.writeToXmlImpl(ConnectiojnManager.Instance.mExecution);
         string msg = blockly.BlocklyXmlHelper.XMLstring + "$!$" + LevelManager.Instance.getSolution();
         StartCoroutine(playBtnAction(msg));
         LevelManager.Instance.LevelAttempts++;

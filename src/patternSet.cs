@@ -77,8 +77,7 @@ public class patternSet : MonoBehaviour
         jarray = bdata.mBlockDefinition.args[1]["options"].AsArray;
         SetPatternDropDown(jarray);
         setInitColour(colourVal);
-        int getIndex = getJarrayIndex(jarray, patternXMLvalue);
-        patterDropDown.value = getIndex;
+        patterDropDown.value = getJarrayIndex(jarray, patternXMLvalue);
         if (!patternBlock.mBlock.inputGroup[1].field.isEditable)
         {
             patterDropDown.enabled = false;
@@ -97,8 +96,7 @@ public class patternSet : MonoBehaviour
 
         for (int i = 0; i < j.Count; i++)
         {
-            string s = (string)j[i][0];
-            opt.Add(s);
+            opt.Add(j[i][0]);
 
         }
         patterDropDown.options.Clear();

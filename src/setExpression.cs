@@ -74,8 +74,7 @@ public class setExpression : MonoBehaviour {
 		List<string> tmpList = new List<string> ();
 		for(int i = 0 ; i < data.Count ; i++)
 		{
-			string tmpStr = jArray [i] [0];
-			tmpList.Add (tmpStr);
+			tmpList.Add (jArray [i] [0]);
 		}
 
 		expdropdown.options.Clear ();
