@@ -21,7 +21,7 @@ public class PanelBlockGenerator : MonoBehaviour
         destroyall();
         for (int i=0;i<allPanelBlocks.Length;i++)
         {
-            GameObject spawn = Instantiate(allPanelBlocks[i], transform) as GameObject;
+            GameObject spawn = Instantiate(allPanelBlocks[i], transform);
             spawn.transform.localScale = Vector3.one;
             spawn.transform.localPosition *= 0.015f;
             
