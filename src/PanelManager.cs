@@ -68,22 +68,22 @@ public class PanelManager : MonoBehaviour {
 	/// </summary>
 	public BlockData getClosestBlock(Transform dragTransform){
 		float[] allDist=new float[allBlocks.Count];
-		bool t = false;
+		bool insideBox = false;
 		for (int i = 0; i < allDist.Length; i++) {
 			List<Vector3> anchors = new List<Vector3> ();
-			string firstType=allBlocks [i].GetComponent<BlockData> ().mBlock.mType;
+			string blockType=allBlocks [i].GetComponent<BlockData> ().mBlock.mType;
 							
 			allBlocks [i].setAnchors ();
 			anchors=allBlocks [i].anchorpoint;
-			if (firstType == "controls_repeat_ext") {
-				t = false;
+			if (blockType == "controls_repeat_ext") {
+				insideBox = false;
 			} else { 
 				// creating a custom allowed bounds 
 				float blockHeight=allBlocks[i].GetComponent<RectTransform>().rect.height*.011f;
 				float blockWidth=allBlocks[i].GetComponent<RectTransform>().rect.width*.016f;
-				Vector3 c3 = anchors [0];
-				Bounds b1 = new Bounds (new Vector3 (c3.x+blockWidth/2f,c3.y-blockHeight/2f ,dragTransform.position.z), new Vector3 (blockWidth,blockHeight,dragTransform.position.z));
-				t= b1.Contains (dragTransform.position);
+				Vector3 firstAnchor = anchors [0];
+				Bounds box = new Bounds (new Vector3 (firstAnchor.x+blockWidth/2f,firstAnchor.y-blockHeight/2f ,dragTransform.position.z), new Vector3 (blockWidth,blockHeight,dragTransform.position.z));
+				insideBox= box.Contains (dragTransform.position);
 			}
 
 
@@ -95,17 +95,17 @@ public class PanelManager : MonoBehaviour {
 					anchCount = 0;
 				}
 			}
-			float[] testA=new float[anchCount];
-			for(int j=0;j<testA.Length;j++){
-				testA[j]=Vector3.Distance(dragTransform.position,anchors[j]);
+			float[] anchorDist=new float[anchCount];
+			for(int j=0;j<anchorDist.Length;j++){
+				anchorDist[j]=Vector3.Distance(dragTransform.position,anchors[j]);
 
 			}
-			int vaIndex=10000;
+			int nearestAnchor=10000;
 			if (anchCount != 0) {
-				vaIndex = System.Array.IndexOf (testA, testA.Min ());
+				nearestAnchor = System.Array.IndexOf (anchorDist, anchorDist.Min ());
 
-				if(t==false){
-					allDist [i] = testA[vaIndex];
+				if(insideBox==false){
+					allDist [i] = anchorDist[nearestAnchor];
 				}else {
 					allDist[i]=-1;
 				} 
