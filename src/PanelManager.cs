@@ -70,11 +70,10 @@ public class PanelManager : MonoBehaviour {
 		float[] allDist=new float[allBlocks.Count];
 		bool insideBox = false;
 		for (int i = 0; i < allDist.Length; i++) {
-			List<Vector3> anchors = new List<Vector3> ();
 			string blockType=allBlocks [i].GetComponent<BlockData> ().mBlock.mType;
 							
 			allBlocks [i].setAnchors ();
-			anchors=allBlocks [i].anchorpoint;
+			List<Vector3> anchors=allBlocks [i].anchorpoint;
 			if (blockType == "controls_repeat_ext") {
 				insideBox = false;
 			} else { 
