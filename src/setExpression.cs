@@ -31,15 +31,15 @@ public class setExpression : MonoBehaviour {
 	{
 		expValue = expBlock.trans.Find ("Image/ExpValue").GetComponent<Text> ();
 		expValue.text = expdropdown.options[selection].text; 
-		string ab_ = expBlock.mBlock.getType ();
+		string blockType = expBlock.mBlock.getType ();
 
-		if (ab_ == "play_stickers") {
+		if (blockType == "play_stickers") {
 			
 			expBlock.mBlock.inputGroup [0].field.name = "STICKERVALUE";
 
 		}
 
-		if (ab_ == "plays_emoticons") {
+		if (blockType == "plays_emoticons") {
 
 			expBlock.mBlock.inputGroup [0].field.name = "EMOTICONVALUE";
 		}
