@@ -74,10 +74,10 @@ public class ConnectiojnManager : MonoBehaviour
         {
             if (pManager.allBlocks[i].prev != null)
             {
-                Block root = pManager.allBlocks[i].mBlock;
-                if (root != null)
-                    root.rootBlock = false;
-                RemoveRootBlock(root);
+                Block nonRoot = pManager.allBlocks[i].mBlock;
+                if (nonRoot != null)
+                    nonRoot.rootBlock = false;
+                RemoveRootBlock(nonRoot);
             }
         }
     }
