@@ -39,18 +39,17 @@ public class GameHandler : MonoBehaviour
 	{
 		print ("Call Back from Android :::::" + audata.status);
 		StartCoroutine (LevelClearFX (audata.status));
-        float timeoutValue = 4f;
-        LeanTween.delayedCall(timeoutValue, () =>
+        LeanTween.delayedCall(4f, () =>
 		{
 			if (audata.status)
 			{
 				if (LevelManager.Instance.isLevel)
 				{
 					int attemps = LevelManager.Instance.LevelAttempts;
-					int chapter = LevelManager.Instance.currentLevel;
+					int level = LevelManager.Instance.currentLevel;
 					WinPopUp.SetActive (true);
 					LevelManager.Instance.NextUnlockLevel ();
-					if (chapter == 10)
+					if (level == 10)
 					{
 						print ("Next Chapter unlocked");
 						LevelManager.Instance.NextChapterUnlock ();
