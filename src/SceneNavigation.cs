@@ -149,8 +149,8 @@ public class SceneNavigation : MonoBehaviour {
 		LevelManager.Instance.currentActvity = level;
 		thisLevel = level;
 		var t = SceneManager.GetActiveScene().name == "DemoScene" ? 0.2f : 1f;
-		int cpcl = PlayerPrefs.GetInt("CH_"+LevelManager.Instance.currentChapter+"LVL_"+LevelManager.Instance.currentLevel +"StarCount");
-		if (level ==1 && t==1f && cpcl<=0)
+		int starCount = PlayerPrefs.GetInt("CH_"+LevelManager.Instance.currentChapter+"LVL_"+LevelManager.Instance.currentLevel +"StarCount");
+		if (level ==1 && t==1f && starCount<=0)
 			Invoke("GoToCutScene", t);
 		else
 			Invoke("EnterPlayArea",t);
