@@ -236,10 +236,10 @@ public class SceneNavigation : MonoBehaviour {
 
 	private void setBlockAttrib(Block u, GameObject go) {
 		var a = go.GetComponent<BlockData>();
-		var tk1 = a.mBlockDefinition.args[0]["options"].AsArray;
-		var tk2 = a.mBlockDefinition.args[1]["options"].AsArray;
-		var i1 = getJarrayIndex(tk1, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 0)?.field?.value);
-		var i2 = getJarrayIndex(tk2, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 1)?.field?.value);
+		var options1 = a.mBlockDefinition.args[0]["options"].AsArray;
+		var options2 = a.mBlockDefinition.args[1]["options"].AsArray;
+		var i1 = getJarrayIndex(options1, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 0)?.field?.value);
+		var i2 = getJarrayIndex(options2, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 1)?.field?.value);
 		if (u.getType() == "light") {
 			var colString = u.inputGroup[0].field.value;
 			var p1 = new Color(1, 1, 1, 1);
@@ -291,8 +291,8 @@ public class SceneNavigation : MonoBehaviour {
 			go1.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[0].field.isEditable);
 			go2.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[1].field.isEditable);
 
-			go1.transform.Find("Text").GetComponent<Text>().text = (string) tk1[i1][0];
-			go2.transform.Find("Text").GetComponent<Text>().text = (string) tk2[i2][0];
+			go1.transform.Find("Text").GetComponent<Text>().text = (string) options1[i1][0];
+			go2.transform.Find("Text").GetComponent<Text>().text = (string) options2[i2][0];
 		}
 		else if (u.getType() == "turn") {
 			var go1 = go.transform.Find("MoveType").gameObject;
@@ -301,8 +301,8 @@ public class SceneNavigation : MonoBehaviour {
 			go2.SetActive(u.inputGroup[1].field.isVisibe);
 			go1.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[0].field.isEditable);
 			go2.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[1].field.isEditable);
-			go1.transform.Find("Text").GetComponent<Text>().text = (string) tk1[i1][0];
-			go2.transform.Find("Text").GetComponent<Text>().text = (string) tk2[i2][0];
+			go1.transform.Find("Text").GetComponent<Text>().text = (string) options1[i1][0];
+			go2.transform.Find("Text").GetComponent<Text>().text = (string) options2[i2][0];
 			if (u.inputGroup[1].field.value == "360") {
 				var v = u.inputGroup[0].field.value;
 				go2.SetActive(false);
@@ -356,7 +356,7 @@ public class SceneNavigation : MonoBehaviour {
 			go.transform.Find("Pattern/Arrow").gameObject.SetActive(u.inputGroup[1].field.isEditable);
 			
 			go.transform.Find("color").GetComponent<Image>().color = newcol;
-			go.transform.Find("Pattern/patternText").GetComponent<Text>().text = (string) tk2[i2][0];
+			go.transform.Find("Pattern/patternText").GetComponent<Text>().text = (string) options2[i2][0];
 		}
 
 		a.mBlock = u;
