@@ -291,8 +291,8 @@ public class SceneNavigation : MonoBehaviour {
 			go1.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[0].field.isEditable);
 			go2.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[1].field.isEditable);
 
-			go1.transform.Find("Text").GetComponent<Text>().text = (string) options1[i1][0];
-			go2.transform.Find("Text").GetComponent<Text>().text = (string) options2[i2][0];
+			go1.transform.Find("Text").GetComponent<Text>().text = options1[i1][0];
+			go2.transform.Find("Text").GetComponent<Text>().text = options2[i2][0];
 		}
 		else if (u.getType() == "turn") {
 			var go1 = go.transform.Find("MoveType").gameObject;
@@ -301,8 +301,8 @@ public class SceneNavigation : MonoBehaviour {
 			go2.SetActive(u.inputGroup[1].field.isVisibe);
 			go1.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[0].field.isEditable);
 			go2.transform.Find("Arrow").gameObject.SetActive(u.inputGroup[1].field.isEditable);
-			go1.transform.Find("Text").GetComponent<Text>().text = (string) options1[i1][0];
-			go2.transform.Find("Text").GetComponent<Text>().text = (string) options2[i2][0];
+			go1.transform.Find("Text").GetComponent<Text>().text = options1[i1][0];
+			go2.transform.Find("Text").GetComponent<Text>().text = options2[i2][0];
 			if (u.inputGroup[1].field.value == "360") {
 				var v = u.inputGroup[0].field.value;
 				go2.SetActive(false);
@@ -356,7 +356,7 @@ public class SceneNavigation : MonoBehaviour {
 			go.transform.Find("Pattern/Arrow").gameObject.SetActive(u.inputGroup[1].field.isEditable);
 			
 			go.transform.Find("color").GetComponent<Image>().color = newcol;
-			go.transform.Find("Pattern/patternText").GetComponent<Text>().text = (string) options2[i2][0];
+			go.transform.Find("Pattern/patternText").GetComponent<Text>().text = options2[i2][0];
 		}
 
 		a.mBlock = u;
