@@ -49,8 +49,8 @@ public class OnBoarding : MonoBehaviour, IPointerClickHandler {
 
 		currChapter = LevelManager.Instance.currentChapter;
 		currLevel   = LevelManager.Instance.currentLevel;
-		string ls_ = "CH_" + currChapter + "LVL_" + currLevel +"StarCount";
-		starCount = PlayerPrefs.GetInt (ls_);
+		string starKey = "CH_" + currChapter + "LVL_" + currLevel +"StarCount";
+		starCount = PlayerPrefs.GetInt (starKey);
 
 		if (starCount > 0) {
 
