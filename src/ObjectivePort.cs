@@ -60,8 +60,7 @@ public class ObjectivePort : MonoBehaviour {
 
 
 
-				string temp = splitwords [i];
-				splitwords.Remove (temp);
+				splitwords.Remove (splitwords [i]);
 			}
 		}
 
