@@ -82,8 +82,7 @@ public class CutSceneMGR : MonoBehaviour {
 		while (count < 2) {
 			for (int i = 0; i < tempSprite.Count; i++) {
 				spriteTarget.sprite = tempSprite [i];
-				float wait = delays [CurrentChapter - 1];
-				yield return new WaitForSeconds (wait);
+				yield return new WaitForSeconds (delays [CurrentChapter - 1]);
 			}
 			count++;
 		}
