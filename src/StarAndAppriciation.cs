@@ -93,16 +93,16 @@ public class StarAndAppriciation : MonoBehaviour {
 	}
 
 	void SaveStarInfo() {
-		var l2 = "CH_" + currentChapter.ToString()+ "LVL_" + currentLevel.ToString() +"StarCount";
-		if (PlayerPrefs.HasKey(l2)) {
-			var k1 = PlayerPrefs.GetInt(l2);
-			if (k1 <= aquiredStars) {
-				PlayerPrefs.SetInt(l2, aquiredStars);
+		var starKey = "CH_" + currentChapter.ToString()+ "LVL_" + currentLevel.ToString() +"StarCount";
+		if (PlayerPrefs.HasKey(starKey)) {
+			var savedStars = PlayerPrefs.GetInt(starKey);
+			if (savedStars <= aquiredStars) {
+				PlayerPrefs.SetInt(starKey, aquiredStars);
 			}
 		}
 		else {
 			
-			PlayerPrefs.SetInt(l2, aquiredStars);
+			PlayerPrefs.SetInt(starKey, aquiredStars);
 		}
 	}
 
@@ -113,7 +113,7 @@ public class StarAndAppriciation : MonoBehaviour {
 	}
 
 	void setExtraCreditForLevel() {
-		var ec1 = "CH_" + currentChapter.ToString()+ "LVL_" + currentLevel.ToString() +"EC";
-		PlayerPrefs.SetInt(ec1, 1);
+		var extraCreditKey = "CH_" + currentChapter.ToString()+ "LVL_" + currentLevel.ToString() +"EC";
+		PlayerPrefs.SetInt(extraCreditKey, 1);
 	}
 }
