@@ -7,16 +7,16 @@ public class SubLevel_Mgr : MonoBehaviour {
 
 	void Start() {
 		setButtons();
-		var l = "CHAPTER " + LevelManager.Instance.currentChapter.ToString();
-		var k1 = getChapterTitle(LevelManager.Instance.currentChapter.ToString());
-		ChapterNumber.text = l + " : " + k1;
+		var chapterLabel = "CHAPTER " + LevelManager.Instance.currentChapter.ToString();
+		var chapterTitle = getChapterTitle(LevelManager.Instance.currentChapter.ToString());
+		ChapterNumber.text = chapterLabel + " : " + chapterTitle;
 	}
 
 	public void setButtons() {
-		var l = LevelManager.Instance.mChapterList.mChapterInfoArray[LevelManager.Instance.currentChapter - 1]
+		var levels = LevelManager.Instance.mChapterList.mChapterInfoArray[LevelManager.Instance.currentChapter - 1]
 			.levels;
-		for (var i = 0; i < l.Count; i++) {
-			if (l[i].isUncloked) {
+		for (var i = 0; i < levels.Count; i++) {
+			if (levels[i].isUncloked) {
 				panel.GetChild(i).GetComponent<Button>().interactable = true;
 			}
 			else {
