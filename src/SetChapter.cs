@@ -23,8 +23,8 @@ public class SetChapter : MonoBehaviour, IPointerClickHandler {
 
 	void Start() {
 		var chapterStr = "CH_" + ChapterNo.ToString();
-		var cd = transform.GetSiblingIndex();
-		if (cd % 2 == 0)
+		var siblingIndex = transform.GetSiblingIndex();
+		if (siblingIndex % 2 == 0)
 			trans.localPosition += new Vector3(-480, 0, 0);
 		else
 			trans.localPosition += new Vector3(480, 0, 0);
