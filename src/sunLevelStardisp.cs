@@ -25,8 +25,8 @@ public class sunLevelStardisp : MonoBehaviour {
 		son = LevelImage.Instance.starOn;
 		soff = LevelImage.Instance.StarOff;
 
-		string lvl = "CH_" + chapter + "LVL_" + Level + "StarCount";
-		int stars = (PlayerPrefs.HasKey (lvl)) ? PlayerPrefs.GetInt (lvl) : -1;
+		string starKey = "CH_" + chapter + "LVL_" + Level + "StarCount";
+		int stars = (PlayerPrefs.HasKey (starKey)) ? PlayerPrefs.GetInt (starKey) : -1;
 		if (stars == 3) {
 			first = second = third = true;
 		} else if (stars == 2) {
