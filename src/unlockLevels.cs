@@ -9,7 +9,7 @@ public class unlockLevels : MonoBehaviour {
 	}
 	
     [ContextMenu("Unlock Chapters and Levels")]
-    public void akjalkdn()
+    public void UnlockChaptersAndLevels()
     {
         for (int i = 1; i <= chapter; i++)
         {
