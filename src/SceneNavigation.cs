@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using blockly;
 using DG.Tweening;
 using SimpleJSON;
@@ -238,8 +239,8 @@ public class SceneNavigation : MonoBehaviour {
 		var a = go.GetComponent<BlockData>();
 		var options1 = a.mBlockDefinition.args[0]["options"].AsArray;
 		var options2 = a.mBlockDefinition.args[1]["options"].AsArray;
-		var i1 = getJarrayIndex(options1, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 0)?.field?.value);
-		var i2 = getJarrayIndex(options2, System.Linq.Enumerable.ElementAtOrDefault(u.inputGroup, 1)?.field?.value);
+		var i1 = getJarrayIndex(options1, u.inputGroup.ElementAtOrDefault(0)?.field?.value);
+		var i2 = getJarrayIndex(options2, u.inputGroup.ElementAtOrDefault(1)?.field?.value);
 		if (u.getType() == "light") {
 			var colString = u.inputGroup[0].field.value;
 			var p1 = new Color(1, 1, 1, 1);
