@@ -30,7 +30,7 @@ namespace blockly {
 		private static YSortedList mOutputConnections = new YSortedList();
 
 		private List<Block> mRootBlocks = new List<Block>();
-		BlocklyXmlHelper b = new BlocklyXmlHelper();
+		BlocklyXmlHelper xmlHelper = new BlocklyXmlHelper();
 	
 		/// <summary>
 		/// Keeps connections in ascending y so a search only scans the band within a radius of a
@@ -104,16 +104,16 @@ namespace blockly {
 					return 0;
 				}
 				int pos = 0;
-				int failSafe = mConnections.Count;
+				int end = mConnections.Count;
 				float y = conn.getPosition().y;
-				while(pos < failSafe){
-					int mid = (pos + failSafe) / 2;
+				while(pos < end){
+					int mid = (pos + end) / 2;
 					float midVal = mConnections[mid].getPosition().y;
 					if(midVal < y){
 						pos = mid + 1;
 						continue;
 					}else if(midVal > y){
-						failSafe =  mid;
+						end =  mid;
 						continue;
 					}else{
 						pos = mid;
@@ -139,19 +139,19 @@ namespace blockly {
 				Connection closest = null;
 				double bestRadius = maxRadius;
 				//search towards zero
-				for(int temp1 = pos - 1; temp1 >= 0 && isInYRange(temp1, baseY, maxRadius); temp1--){
-					Connection temp2 = mConnections[temp1];
-					if(WorkSpace.isConnectionAllowed(conn, temp2, bestRadius, false)){
-						closest = temp2;
-						bestRadius = temp2.distanceFrom(conn);
+				for(int i = pos - 1; i >= 0 && isInYRange(i, baseY, maxRadius); i--){
+					Connection candidate = mConnections[i];
+					if(WorkSpace.isConnectionAllowed(conn, candidate, bestRadius, false)){
+						closest = candidate;
+						bestRadius = candidate.distanceFrom(conn);
 					}
 				}
 				//search towards last
-				for(int temp1 = pos; temp1 < mConnections.Count && isInYRange(temp1, baseY, maxRadius); temp1++){
-					Connection temp2 = mConnections[temp1];
-					if(WorkSpace.isConnectionAllowed(conn, temp2, bestRadius, false)){
-						closest = temp2;
-						bestRadius = temp2.distanceFrom(conn);
+				for(int i = pos; i < mConnections.Count && isInYRange(i, baseY, maxRadius); i++){
+					Connection candidate = mConnections[i];
+					if(WorkSpace.isConnectionAllowed(conn, candidate, bestRadius, false)){
+						closest = candidate;
+						bestRadius = candidate.distanceFrom(conn);
 					}
 				}
 				return closest;
@@ -169,23 +169,23 @@ namespace blockly {
 				int pos = findPositionForConnection(conn);
 				
 				//search towards zero
-				for(int temp1 = pos - 1; temp1 >= 0 && isInYRange(temp1, baseY, maxRadius); temp1--){
-					Connection temp2 = mConnections[temp1];
-					if(conn.isConnected() && temp2.isConnected()){
+				for(int i = pos - 1; i >= 0 && isInYRange(i, baseY, maxRadius); i--){
+					Connection candidate = mConnections[i];
+					if(conn.isConnected() && candidate.isConnected()){
 						continue;
 					}
-					if(WorkSpace.isConnectionAllowed(conn, temp2, maxRadius, true)){
-						neighbours.Add(temp2);
+					if(WorkSpace.isConnectionAllowed(conn, candidate, maxRadius, true)){
+						neighbours.Add(candidate);
 					}
 				}
 				//search towards last
-				for(int temp1 = pos; temp1 < mConnections.Count && isInYRange(temp1, baseY, maxRadius); temp1++){
-					Connection temp2 = mConnections[temp1];
-					if(conn.isConnected() && temp2.isConnected()){
+				for(int i = pos; i < mConnections.Count && isInYRange(i, baseY, maxRadius); i++){
+					Connection candidate = mConnections[i];
+					if(conn.isConnected() && candidate.isConnected()){
 						continue;
 					}
-					if(WorkSpace.isConnectionAllowed(conn, temp2, maxRadius, true)){
-						neighbours.Add(temp2);
+					if(WorkSpace.isConnectionAllowed(conn, candidate, maxRadius, true)){
+						neighbours.Add(candidate);
 					}
 				}
 			}
@@ -234,18 +234,18 @@ namespace blockly {
 			}
 
 			if(!allowShadowParent){
-				Block block;
-				Block shadowBlock;
+				Block parentBlock;
+				Block childBlock;
 				// The input or next side is the parent: the moving block when it owns that side,
 				// otherwise the candidate's block.
 				if(moving.getType() == Connection.CONNECTION_TYPE_INPUT || moving.getType() == Connection.CONNECTION_TYPE_NEXT){
-					block = moving.getBlock();
-					shadowBlock = candidate.getBlock();
+					parentBlock = moving.getBlock();
+					childBlock = candidate.getBlock();
 				}else{
-					block = candidate.getBlock();
-					shadowBlock = moving.getBlock();
+					parentBlock = candidate.getBlock();
+					childBlock = moving.getBlock();
 				}
-				if(block.isShadow() && !shadowBlock.isShadow()){
+				if(parentBlock.isShadow() && !childBlock.isShadow()){
 					return false;
 				}
 			}
@@ -263,7 +263,7 @@ namespace blockly {
 		/// </summary>
 		public Tuple findBestConnection(Block block, float radiusConnectionWS){
 			Connection bestConnection = null;
-			Connection localConnection = null;
+			Connection bestNeighbour = null;
 			List<Connection> myConnections = block.getAllConnections();
 			double shortestRadius = radiusConnectionWS;
 			for(int i = 0;i<myConnections.Count;i++){
@@ -271,14 +271,14 @@ namespace blockly {
 				Connection neighbour = closestConnection(myConnection, shortestRadius);
 				if(neighbour != null){
 					bestConnection = myConnection;
-					localConnection = neighbour;
-					shortestRadius = bestConnection.distanceFrom(localConnection);
+					bestNeighbour = neighbour;
+					shortestRadius = bestConnection.distanceFrom(bestNeighbour);
 				}
 			}
 			if(bestConnection == null){
 				return null;
 			}
-			return new Tuple(bestConnection, localConnection);
+			return new Tuple(bestConnection, bestNeighbour);
 			}
 		
 		public Connection closestConnection(Connection conn, double maxRadius){
@@ -354,7 +354,7 @@ namespace blockly {
 			// The sample holds two top-level stacks, a move followed by a rotate and a lone move,
 			// placed at their x and y.
 			string xml = "<xml xmlns=\"http://www.w3.org/1999/xhtml\">\n  <block type=\"canvas_move\" inline=\"false\" x=\"0\" y=\"34\">\n    <title name=\"DIRECTION\">FORWARD</title>\n    <next>\n      <block type=\"canvas_rotate\" inline=\"false\">\n        <title name=\"DIRECTION\">LEFT</title>\n      </block>\n    </next>\n  </block>\n  <block type=\"canvas_move\" inline=\"false\" x=\"21\" y=\"176\">\n    <title name=\"DIRECTION\">FORWARD</title>\n  </block>\n</xml>";
-			List<Block> outBlocks = b.loadBlocksFromXml(xml);
+			List<Block> outBlocks = xmlHelper.loadBlocksFromXml(xml);
 			mRootBlocks = outBlocks;
 
 		}
