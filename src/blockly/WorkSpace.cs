@@ -221,8 +221,8 @@ namespace blockly {
 				return false;
 			}
 			int reasons = moving.canConnectWithReason(candidate);
-			if(reasons != 0 
-			   && reasons != 3){
+			if(reasons != Connection.CAN_CONNECT 
+			   && reasons != Connection.REASON_MUST_DISCONNECT){
 				return false;
 			}
 			
@@ -300,8 +300,7 @@ namespace blockly {
 		}
 		
 		private bool removeRootBlockImpl(Block block, bool cleanupStats){
-			bool success = removeRootBlock(block, cleanupStats);
-			return success;
+			return removeRootBlock(block, cleanupStats);
 		}
 		
 		/// <summary>
@@ -315,8 +314,7 @@ namespace blockly {
 			}
 			Block block = blockConnection.getBlock();
 			Block otherBlock = otherConnection.getBlock();
-			int blockConnType = blockConnection.getType();
-			switch (blockConnType) {
+			switch (blockConnection.getType()) {
 			
 			case Connection.CONNECTION_TYPE_NEXT: {
 				if(!otherConnection.isConnected()){
@@ -354,8 +352,7 @@ namespace blockly {
 			// The sample holds two top-level stacks, a move followed by a rotate and a lone move,
 			// placed at their x and y.
 			string xml = "<xml xmlns=\"http://www.w3.org/1999/xhtml\">\n  <block type=\"canvas_move\" inline=\"false\" x=\"0\" y=\"34\">\n    <title name=\"DIRECTION\">FORWARD</title>\n    <next>\n      <block type=\"canvas_rotate\" inline=\"false\">\n        <title name=\"DIRECTION\">LEFT</title>\n      </block>\n    </next>\n  </block>\n  <block type=\"canvas_move\" inline=\"false\" x=\"21\" y=\"176\">\n    <title name=\"DIRECTION\">FORWARD</title>\n  </block>\n</xml>";
-			List<Block> outBlocks = xmlHelper.loadBlocksFromXml(xml);
-			mRootBlocks = outBlocks;
+			mRootBlocks = xmlHelper.loadBlocksFromXml(xml);
 
 		}
 
@@ -377,8 +374,7 @@ namespace blockly {
 		
 		public bool isRootBlock(Block block){
 			for(int i = 0; i < mRootBlocks.Count; i++){
-				Block temp = mRootBlocks.ElementAt(i);
-				if(temp == block){
+				if(mRootBlocks.ElementAt(i) == block){
 					return true;
 				}
 			}
