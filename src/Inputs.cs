@@ -60,10 +60,10 @@ public class Inputs {
 	}
 
 	private Inputs(Inputs input){
-		List <Field> mFields = input.mFields;
+		List <Field> sourceFields = input.mFields;
 		this.mFields = new List<Field>();
-		for(int i=0;i<mFields.Count;i++){
-			this.mFields.Add(mFields[i]);
+		for(int i=0;i<sourceFields.Count;i++){
+			this.mFields.Add(sourceFields[i]);
 		}
 		this.mName = input.mName;
 		this.mType = input.mType;
@@ -132,16 +132,16 @@ public class Inputs {
 
 	public static string[] getChecksFromJson(JSONObject json,string checksKey){
 		string[] checks = null;
-		object mObject = json[checksKey];
-		if(mObject == null) {
+		object checksNode = json[checksKey];
+		if(checksNode == null) {
 			checks = null;
-		}else if(mObject is JSONArray) {
-			JSONArray checksArray = (JSONArray)mObject;
+		}else if(checksNode is JSONArray) {
+			JSONArray checksArray = (JSONArray)checksNode;
 			if(checksArray!=null){
 				int arrayCount = checksArray.Count;
 				checks = new string[arrayCount];
 				for(int i = 0;i<arrayCount;i++){
-					checks[i] = (string)checksArray[i];
+					checks[i] = checksArray[i];
 					if(checks[i]==null){
 					}
 				}
@@ -153,7 +153,7 @@ public class Inputs {
 	}
 	public static Inputs fromJson(JSONObject json,List <Field> fields){
 		string typestring = null;
-		typestring = (string)json["type"];
+		typestring = json["type"];
 			switch (typestring) {
 			case "input_value":
 				return new Inputs.InputValue(json,fields);
@@ -221,7 +221,7 @@ public class Inputs {
 		public InputDummy(InputDummy ind):base(ind){
 		}
 
-		public InputDummy(JSONObject json,List <Field> fields):this((string)json["name"],fields,(string)json["align"].Value){
+		public InputDummy(JSONObject json,List <Field> fields):this(json["name"],fields,json["align"].Value){
 
 		}
 
@@ -232,10 +232,10 @@ public class Inputs {
 
 	public class InputValue: Inputs {
 
-		public InputValue(string name,List<Field> fields,int align,string [] checks):base(name,Inputs.TYPE_VALUE,fields,align,new Connection(2,checks)){
+		public InputValue(string name,List<Field> fields,int align,string [] checks):base(name,Inputs.TYPE_VALUE,fields,align,new Connection(Connection.CONNECTION_TYPE_INPUT,checks)){
 		}
 
-		public InputValue(JSONObject json,List<Field> fields):this((string)json["name"],fields,stringToAlignment((string)json["align"]),Inputs.getChecksFromJson(json,"check")){
+		public InputValue(JSONObject json,List<Field> fields):this(json["name"],fields,stringToAlignment(json["align"]),Inputs.getChecksFromJson(json,"check")){
 		}
 
 		public InputValue(InputValue inv):base(inv){
@@ -248,13 +248,13 @@ public class Inputs {
 
 	public class InputStatement:Inputs {
 
-		public InputStatement(string name,List<Field> fields,int align,string [] checks):base(name,Inputs.TYPE_STATEMENT,fields,align,new Connection(1,checks)){
+		public InputStatement(string name,List<Field> fields,int align,string [] checks):base(name,Inputs.TYPE_STATEMENT,fields,align,new Connection(Connection.CONNECTION_TYPE_NEXT,checks)){
 		}
 
 		public InputStatement(InputStatement ins):base(ins){
 		}
 
-		public InputStatement(JSONObject json,List <Field> fields):this((string)json["name"],fields,stringToAlignment((string)json["align"]),Inputs.getChecksFromJson(json,"check")){
+		public InputStatement(JSONObject json,List <Field> fields):this(json["name"],fields,stringToAlignment(json["align"]),Inputs.getChecksFromJson(json,"check")){
 		}
 
 		public void serialize(XmlWriter serializer,IOOptions options){
