@@ -60,7 +60,7 @@ public class BlockDefinition
 
 
         JSONNode rootNode = JSON.Parse(json);
-        string typeName = (string)rootNode["type"]; 
+        string typeName = rootNode["type"]; 
         string warningPrefix = string.Empty;
 
        
@@ -69,8 +69,7 @@ public class BlockDefinition
         // the warning prefix stays empty.
         if (typeName == null)
         {
-            var hashCode = rootNode.GetHashCode();
-            typeName = "auto-" + hashCode;
+            typeName = "auto-" + rootNode.GetHashCode();
         }
         else
         {
@@ -116,7 +115,7 @@ public class BlockDefinition
             warningPrefix, 
             JSONNode.Parse(mJson)
             );
-        mMutatorName = (string) rootNode["mutator"];
+        mMutatorName = rootNode["mutator"];
         mExtensionNames = parseExtensions(JSONNode.Parse(json));
 
 
@@ -138,17 +137,17 @@ public class BlockDefinition
             BlockFactory factory = new BlockFactory();
 
         for (var i = 0; i < argsArray.Count; i++) {
-            if (Field.isFieldType((string) argsArray[i]["type"])) {
-                fields.Add(factory.loadFieldFromJson((string)argsArray[i]["type"], argsArray[i].AsObject));
+            if (Field.isFieldType(argsArray[i]["type"])) {
+                fields.Add(factory.loadFieldFromJson(argsArray[i]["type"], argsArray[i].AsObject));
 
                 if ( argsArray[i]["type"] == "field_dropdown") {
                    
 
                     JSONArray options = argsArray[i]["options"].AsArray;
                     
-                    string n = (string) options[0][0];
-                    string r = (string) options[0][1];
-                    Fields fieldS = new Fields(n, r); // name, value
+                    string name = options[0][0];
+                    string value = options[0][1];
+                    Fields fieldS = new Fields(name, value); // name, value
 
 
                     InputGroup group = new InputGroup(fieldS, null);
@@ -177,7 +176,7 @@ public class BlockDefinition
             bool success = false;
             try
             {
-                string colourValue = (string) json["colour"];
+                string colourValue = json["colour"];
 
                 success = colour != -1;
             }
@@ -237,7 +236,7 @@ public class BlockDefinition
             {
                 break;
             }
-            string message = (string)JSONNode.Parse(this.mJson)[messageKey];
+            string message = JSONNode.Parse(this.mJson)[messageKey];
             JSONNode argsNode = JSONNode.Parse(this.mJson);
             JSONArray args = argsNode[argsKey].AsArray;
            List<string> tokens = Block.tokenizeMessage(message);
@@ -255,7 +254,7 @@ public class BlockDefinition
                     // nothing.
                     try
                     {
-                        element = (JSONObject)args[n - 1].AsObject; // Cast for finding any alternatives. We start by storing the number
+                        element = args[n - 1].AsObject; // We start by storing the number
                                                                    // e.g. 4 from the key "%4" in n, then storing the element of the args in the JSON which is of that number.                        
                     }
                     catch (Exception) {
@@ -264,7 +263,7 @@ public class BlockDefinition
                     // An entry of a known field or input type is used; otherwise its 'alt' object
                     // is tried next, until one matches or no alt remains.
                     while (element != null) {
-                        string type = (string)element["type"];
+                        string type = element["type"];
                         
 
                         if (Field.isFieldType(type))
@@ -319,7 +318,7 @@ public class BlockDefinition
             {
                 // Trailing fields with no input after them go into a dummy input aligned by this
                 // message's lastDummyAlignN value.
-                string lastDummyAlign = (string)JSONNode.Parse(this.mJson)[dummyAlignKey];
+                string lastDummyAlign = JSONNode.Parse(this.mJson)[dummyAlignKey];
 
                 Inputs input = new Inputs.InputDummy(null, fields, lastDummyAlign);
                 inputs.Add(input);

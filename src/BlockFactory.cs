@@ -408,8 +408,8 @@ public class BlockFactory
 				Debug.Log(blocks[0]);
 				List<BlockDefinition> newDefs =new List<BlockDefinition>();
 				for (int i = 0; i < blocks.Count; i++) {
-						JSONObject ssd= blocks[i].AsObject;
-						newDefs.Add( new BlockDefinition(ssd.ToString()));
+						JSONObject blockJson= blocks[i].AsObject;
+						newDefs.Add( new BlockDefinition(blockJson.ToString()));
 
 				}
 				
@@ -429,7 +429,7 @@ public class BlockFactory
 		}
 		public Field loadFieldFromJson(string blockType, JSONObject json) {
 				string type = null;
-						type =(string)( json["type"]);
+						type = json["type"];
 #region fields
 				Field field = null;
 				switch (type) {
