@@ -7,8 +7,8 @@ public class FieldAngle : Field {
 	private float mAngle;
 
 	public static FieldAngle fromJson(JSONObject json) {
-		string name = (string)json["name"];
-		return new FieldAngle(name, (int)json["angle"]);
+		string name = json["name"];
+		return new FieldAngle(name, json["angle"]);
 	}
 
 	public FieldAngle(string name, int angle):base(name, TYPE_ANGLE) {

@@ -6,7 +6,7 @@ public class FieldColor : Field {
 	public static int DEFAULT_COLOR = 0xFF0000;
 
 	public static FieldColor fromJson(JSONObject json) {
-		string name = (string)json["name"];
+		string name = json["name"];
 		 int color = DEFAULT_COLOR;
 		 int cl = json["colour"].AsInt;
 		return new FieldColor(name, json["colour"] is JSONNumber ? cl : color);

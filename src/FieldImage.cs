@@ -16,9 +16,9 @@ public class FieldImage : Field {
 	}
 
 	public static FieldImage fromJson(JSONObject json){
-		return new FieldImage((string)json["name"],
-								(string)json["src"], (int)json["width"],
-								(int)json["height"], (string)json["alt"]);
+		return new FieldImage(json["name"],
+								json["src"], json["width"],
+								json["height"], json["alt"]);
 
 	}
 

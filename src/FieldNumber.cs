@@ -14,7 +14,7 @@ public class FieldNumber :  Field  {
 		Debug.Log("In main");
 	}
 	public static FieldNumber fromJson(JSONObject  json) {
-		string name = (string)json["name"];
+		string name = json["name"];
 		if( name == null){
 		}
 		FieldNumber output = new FieldNumber(name);

@@ -9,8 +9,8 @@ public class FieldVariable : Field {
 		}
 
 	public static FieldVariable fromJson(JSONObject json){
-			 string name =(string)json["name" ];
-			 return new FieldVariable(name,(string)json["variable"]);
+			 string name =json["name" ];
+			 return new FieldVariable(name,json["variable"]);
 	}
 
 		public string getSerializedValue() {
