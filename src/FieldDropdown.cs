@@ -8,20 +8,20 @@ public class FieldDropdown : Field {
 		public int mSelectedIndex;
 
 		public static FieldDropdown fromJson(JSONObject json) {
-				string name = (string)json["name"];
+				string name = json["name"];
 				if(name == string.Empty){
 					Debug.Log("Name not found");
 				}
-				JSONArray Options = json["options"].AsArray;
+				JSONArray optionsArray = json["options"].AsArray;
 				 List<Option> options = null;
-				if( (Options )!= null)
+				if( (optionsArray )!= null)
 				{
-					 int length = (Options == null) ? 0 : Options.Count;
+					 int length = (optionsArray == null) ? 0 : optionsArray.Count;
 					options = new  List<Option>();
 					for ( int i = 0; i < length; i++) {
 							JSONArray option= null;
 							try {
-								option =  Options[i].AsArray;
+								option =  optionsArray[i].AsArray;
 							} catch ( Exception e) {
 								Debug.Log("Error reading dropdown options." + e);
 							}
@@ -30,8 +30,8 @@ public class FieldDropdown : Field {
 
 							if (option != null && option.Count==2) {
 								try {
-									string optionString= option[0].Value as string;
-									string displayName = option[1].Value as string;
+									string optionString= option[0].Value;
+									string displayName = option[1].Value;
 									options.Add( new Option( displayName, optionString));
 								} catch ( Exception e) {
 									Debug.Log("Error reading option values. " + e);
