@@ -17,8 +17,7 @@ public class chapterList
 
 	public string getJsonForArray()
 	{
-		string Json = JsonUtility.ToJson (this);
-		return Json;
+		return JsonUtility.ToJson (this);
 	}
 
 }
@@ -35,8 +34,7 @@ public class activityList
 
 	public string getJson()
 	{
-		string Json = JsonUtility.ToJson (this);
-		return Json;
+		return JsonUtility.ToJson (this);
 	}
 }
 
