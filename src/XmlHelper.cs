@@ -16,10 +16,10 @@ public class XmlHelper : MonoBehaviour {
 	}
 	public XmlDocument block=new XmlDocument();
 	public void LoadBlocksFromXml(string text){
-		XmlDocument xmlDoc = new XmlDocument(); 
-		xmlDoc.XmlResolver = null;
-		xmlDoc.LoadXml(text);
-		foreach (XmlNode child in xmlDoc){
+		XmlDocument doc = new XmlDocument(); 
+		doc.XmlResolver = null;
+		doc.LoadXml(text);
+		foreach (XmlNode child in doc){
 			ParseXmlNodes(child, null);
 		}
 	}
