@@ -142,7 +142,7 @@ public class BlockFactory
 			return block;
 		}
 
-		public Block fromXml1(XmlNode node){
+		public Block fromXml(XmlNode node){
 
 			Block block = new Block ();
 			var template = new XmlBlockTemplate ();
@@ -203,7 +203,7 @@ public class BlockFactory
                 if ( name.ToLower ().Equals ("block")) {
 
 
-                    child= fromXml1(item);
+                    child= fromXml(item);
 					if (child == null) {
 						return block;
 					}
@@ -212,11 +212,11 @@ public class BlockFactory
 					}
 					
 				} else if ( name.ToLower ().Equals ("shadow")) {
-					shadow =fromXml1(item);
+					shadow =fromXml(item);
                     shadow.mIsShadow = true;
                     return shadow;
                 } else if ( name.ToLower ().Equals("next")) {
-					child =fromXml1(item);
+					child =fromXml(item);
 					Connection nextConnection = block.getNextConnection ();
 					if (nextConnection != null) {
 						
@@ -247,17 +247,17 @@ public class BlockFactory
                     {
                         var xml = new XmlDocument();
 						xml.LoadXml(item.InnerXml);
-                        child = fromXml1(xml);
+                        child = fromXml(xml);
 
                     }
                     if (name.ToLower().Equals("value"))
                     {
 						var xml =new XmlDocument();
 						xml.LoadXml(item.FirstChild.OuterXml);
-                            shadow = fromXml1(xml);
+                            shadow = fromXml(xml);
 						// A block saved beside the shadow is the input's attached block.
 						if (shadow.isShadow() && item["block"] != null) {
-							child = fromXml1(item["block"]);
+							child = fromXml(item["block"]);
 						}
                     }
                     var input = new Block_Inputs ();

@@ -1,6 +1,6 @@
 /*
  * Turns Blockly XML into Block objects and back. loadBlocksFromXml reads a document whose root is
- * 'xml' (or a single 'block') and hands each top-level block element to BlockFactory.fromXml1,
+ * 'xml' (or a single 'block') and hands each top-level block element to BlockFactory.fromXml,
  * which builds the block with its fields, value and statement inputs and its next chain; no block
  * definitions are needed for this.
  * writeToXmlImpl writes the given root blocks inside one 'xml' element through Block.serialize
@@ -55,7 +55,7 @@ namespace blockly {
 			}
 			BlockFactory factory = new BlockFactory();
 			foreach (XmlElement element in tops) {
-				Block block = factory.fromXml1(element);
+				Block block = factory.fromXml(element);
 				if (block != null) {
 					blocks.Add(block);
 				}
