@@ -129,12 +129,12 @@ public class GameToolBox : MonoBehaviour {
 		// Every prefab definition must have at least two args with an options array. A block with
 		// fewer input groups, or no field in one (a repeat's count), matches no option there. Each
 		// option is a pair whose element 0 is the shown label and element 1 is the stored value.
-		JSONArray a1 = bdata.mBlockDefinition.args [0]["options"].AsArray;
-		JSONArray a2 = bdata.mBlockDefinition.args [1]["options"].AsArray;
+		JSONArray options1 = bdata.mBlockDefinition.args [0]["options"].AsArray;
+		JSONArray options2 = bdata.mBlockDefinition.args [1]["options"].AsArray;
 		// Example: if the field value "left" matches option 1, indexVal1 is 1 and the label shown
-		// is a1[1][0].
-		int indexVal1 = getJarrayIndex (a1, u.inputGroup.ElementAtOrDefault (0)?.field?.value);
-		int indexVal2 = getJarrayIndex (a2, u.inputGroup.ElementAtOrDefault (1)?.field?.value);
+		// is options1[1][0].
+		int indexVal1 = getJarrayIndex (options1, u.inputGroup.ElementAtOrDefault (0)?.field?.value);
+		int indexVal2 = getJarrayIndex (options2, u.inputGroup.ElementAtOrDefault (1)?.field?.value);
 		if (u.getType () == "light") {
 			string  colorName = u.inputGroup [0].field.value;
 			Color col = new Color (1f, 1f, 1f, 1f);
@@ -177,8 +177,8 @@ public class GameToolBox : MonoBehaviour {
 			stp.SetActive (u.inputGroup [1].field.isVisibe);
 			dir.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [0].field.isEditable);
 			stp.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [1].field.isEditable);
-			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a1 [indexVal1] [0];
-			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a2 [indexVal2] [0];
+			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = options1 [indexVal1] [0];
+			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = options2 [indexVal2] [0];
 
 
 		} else if (u.getType () == "turn")
@@ -189,8 +189,8 @@ public class GameToolBox : MonoBehaviour {
 			stp.SetActive (u.inputGroup [1].field.isVisibe);
 			dir.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [0].field.isEditable);
 			stp.transform.Find ("Arrow").gameObject.SetActive (u.inputGroup [1].field.isEditable);
-			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a1 [indexVal1] [0];
-			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = a2 [indexVal2] [0];
+			dir.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = options1 [indexVal1] [0];
+			stp.transform.Find ("Text").GetComponent<UnityEngine.UI.Text> ().text = options2 [indexVal2] [0];
 			// A 360 turn is shown as a "Rotate" block with its step selector hidden. A direction
 			// of right becomes "Clockwise" and left becomes "Anti-Clockwise". Any other direction
 			// keeps its option label.
@@ -244,7 +244,7 @@ public class GameToolBox : MonoBehaviour {
 			go.transform.Find ("color/Arrow").gameObject.SetActive (u.inputGroup [0].field.isEditable);
 			go.transform.Find ("Pattern/Arrow").gameObject.SetActive (u.inputGroup [1].field.isEditable);
 			go.transform.Find ("color").GetComponent<UnityEngine.UI.Image> ().color = col;
-			go.transform.Find ("Pattern/patternText").GetComponent<UnityEngine.UI.Text> ().text = a2 [indexVal2] [0];
+			go.transform.Find ("Pattern/patternText").GetComponent<UnityEngine.UI.Text> ().text = options2 [indexVal2] [0];
 
 		}
 		// Each copy gets a fresh 7-character id drawn from lowercase letters and digits.
